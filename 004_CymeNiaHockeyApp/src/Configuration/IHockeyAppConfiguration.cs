@@ -1,0 +1,9 @@
+namespace CymeNia.HockeyApp.Configuration
+{
+    public interface IHockeyAppConfiguration
+    {
+        string ApplicationId { get; }
+
+        bool ShouldSendChashReportImmediately { get; }
+    }
+}

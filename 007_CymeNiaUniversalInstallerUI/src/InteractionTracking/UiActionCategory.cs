@@ -1,0 +1,10 @@
+namespace CymeNia.UniversalInstaller.UI.InteractionTracking
+{
+    public enum UiActionCategory
+    {
+        Authentication,
+        Installation,
+        Reporting,
+        Settings
+    }
+}

@@ -1,0 +1,9 @@
+namespace CymeNia.UniversalInstaller.UI.InteractionTracking
+{
+    public enum UiDialog
+    {
+        Installation,
+        Uninstallation,
+        NeedHelp
+    }
+}

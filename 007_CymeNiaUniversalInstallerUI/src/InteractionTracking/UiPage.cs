@@ -1,0 +1,10 @@
+namespace CymeNia.UniversalInstaller.UI.InteractionTracking
+{
+    public enum UiPage
+    {
+        SignIn,
+        AppSelection,
+        About,
+        GeneralSettings
+    }
+}
