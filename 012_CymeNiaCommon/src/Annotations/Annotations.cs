@@ -193,4 +193,30 @@ namespace CymeNia.Common.Annotations
       Flags = flags;
     }
   }
+
+  /// <summary>
+  /// The condition an assertion method's parameter checks.
+  /// </summary>
+  public enum AssertionConditionType
+  {
+    IS_TRUE = 0,
+    IS_FALSE = 1,
+    IS_NULL = 2,
+    IS_NOT_NULL = 3,
+  }
+
+  [Flags]
+  public enum ImplicitUseFlags
+  {
+    Default = 0,
+    IncludeMembers = 1,
+  }
+
+  /// <summary>
+  /// Marks a method that changes no observable state.
+  /// </summary>
+  [AttributeUsage(AttributeTargets.Method, AllowMultiple = false, Inherited = true)]
+  public sealed class PureAttribute : Attribute
+  {
+  }
 }

@@ -1,0 +1,7 @@
+namespace CymeNia.Common.Configuration
+{
+    public interface IConfigurationUpdaterSettings
+    {
+        bool IsConfigUpgradeRequired { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+namespace CymeNia.Common.Configuration
+{
+    public interface IUserSettingsManager
+    {
+        void RemoveFutureAppVersionsSettings();
+
+        void CleanupSettings();
+
+        OperationResult<string> GetLatestConfigFilePath();
+
+        void RepairConfigIfRequired();
+
+        void RestoreConfigFileAttributesIfRequired();
+    }
+}

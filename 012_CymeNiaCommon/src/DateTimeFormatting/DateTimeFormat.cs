@@ -1,0 +1,29 @@
+namespace CymeNia.Common.DateTimeFormatting
+{
+    public enum DateTimeFormat
+    {
+        ShortDate,
+        ShortTime,
+        ShortTimeWithSeconds,
+        ShortTimeWithMilliseconds,
+        ShortDateTime,
+        ShortDateTimeWithSeconds,
+        ShortDateTimeWithMilliseconds,
+        MedDate,
+        MedDateTime,
+        MedDateTimeWithSeconds,
+        MedDateTimeWithMilliseconds,
+        MedDateTimeTwoLines,
+        FullDate,
+        FullDateTime,
+        FullDateFullTime,
+        MonthDay,
+        MonthYear,
+        DayNameMonthDay,
+        LongMonthDay,
+        Day,
+        DayName,
+        DayNameAbbreviated,
+        LongDateTime
+    }
+}

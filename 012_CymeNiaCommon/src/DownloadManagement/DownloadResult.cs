@@ -1,0 +1,9 @@
+namespace CymeNia.Common.DownloadManagement
+{
+    public enum DownloadResult
+    {
+        Completed,
+        Failed,
+        Canceled
+    }
+}

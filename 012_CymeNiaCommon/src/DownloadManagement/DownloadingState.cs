@@ -1,0 +1,12 @@
+namespace CymeNia.Common.DownloadManagement
+{
+    public enum DownloadingState
+    {
+        NotStarted,
+        Downloading,
+        PausedNoNetwork,
+        Failed,
+        Completed,
+        Canceled
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using System.IO;
+
+namespace CymeNia.Common.EventLogManagement
+{
+    public interface IEventLogManager
+    {
+        OperationResult<Stream> ExportEventLog(string logName, DateTime startDateTime);
+    }
+}

@@ -1,0 +1,7 @@
+namespace CymeNia.Common.Hashing
+{
+    public interface IHashAlgorithm
+    {
+        byte[] ComputeHash(byte[] data);
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace CymeNia.Common
+{
+    public interface IApplicationDispatcher
+    {
+        void Invoke(Action action);
+
+        void BeginInvoke(Action action);
+    }
+}

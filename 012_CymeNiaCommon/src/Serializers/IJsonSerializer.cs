@@ -1,0 +1,9 @@
+namespace CymeNia.Common.Serializers
+{
+    public interface IJsonSerializer
+    {
+        string Serialize(object value);
+
+        T Deserialize<T>(string json);
+    }
+}

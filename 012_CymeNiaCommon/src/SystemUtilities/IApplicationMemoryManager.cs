@@ -1,0 +1,7 @@
+namespace CymeNia.Common.SystemUtilities
+{
+    public interface IApplicationMemoryManager
+    {
+        ApplicationMemoryInfo GetCurrentApplicationMemoryInfo();
+    }
+}

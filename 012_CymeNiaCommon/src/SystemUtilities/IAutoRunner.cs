@@ -1,0 +1,7 @@
+namespace CymeNia.Common.SystemUtilities
+{
+    public interface IAutoRunner
+    {
+        bool ConfigureAutoRun(bool isAutoRun);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace CymeNia.Common.SystemUtilities
+{
+    public interface IImpersonator
+    {
+        IDisposable ImpersonateAsCurrentUser();
+    }
+}

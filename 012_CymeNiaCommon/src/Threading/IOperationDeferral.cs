@@ -1,0 +1,7 @@
+namespace CymeNia.Common.Threading
+{
+    public interface IOperationDeferral
+    {
+        void Complete();
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace CymeNia.Common.UserActivityTracking
+{
+    public interface IUserActivityDetector
+    {
+        event EventHandler UserActivityDetected;
+    }
+}
