@@ -1,5 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using CymeNia.Common.Configuration;
+using CymeNia.Common.DownloadManagement;
+using CymeNia.Common.FileSystemUtilities;
+using CymeNia.Common.Hashing;
+using CymeNia.Common.InternetUtilities;
+using CymeNia.Common.Serializers;
 using ServerStandIn;
 using Xunit;
 
@@ -18,6 +26,8 @@ namespace CymeNia.Tests.Support
             // Mono keeps the machine hive there; the user hive stays under the home folder, so
             // tests delete the user keys they write.
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", CreateTemporaryFolder());
+            // Common's AppDataDirectory setting lies under it.
+            Environment.SetEnvironmentVariable("LOCALAPPDATA", CreateTemporaryFolder());
         }
 
         /// <summary>
@@ -35,11 +45,39 @@ namespace CymeNia.Tests.Support
             return path;
         }
 
+        /// <summary>
+        /// The download manager as a program builds it, with the network checked against the
+        /// stand-in instead of public sites.
+        /// </summary>
+        public static FileDownloadManager CreateFileDownloadManager(StandInServer server)
+        {
+            var fileManager = new FileManager();
+            var networkManager = new NetworkManager(new WebSiteAvailabilityChecker(), new IpAddressAvailabilityChecker(), new LoopbackNetworkManagerSettings(server.BaseUri));
+            var downloadCache = new AppDataFolderDownloadCache(fileManager, new Sha256HashAlgorithm(), new CommonConfigManager(), new NewtonsoftJsonSerializer());
+
+            return new FileDownloadManager(new DownloadOperationFactory(downloadCache, fileManager, new HttpDownloadWebClient(), networkManager), networkManager);
+        }
+
         public static StandInServer StartServer()
         {
             var server = new StandInServer(CreateTemporaryFolder());
             server.Start();
             return server;
         }
+    }
+
+    /// <summary>
+    /// Network availability checked against the given loopback site only.
+    /// </summary>
+    public sealed class LoopbackNetworkManagerSettings : INetworkManagerSettings
+    {
+        public LoopbackNetworkManagerSettings(Uri site)
+        {
+            AvailabilityCheckSites = new[] { site };
+        }
+
+        public IReadOnlyCollection<Uri> AvailabilityCheckSites { get; }
+
+        public IReadOnlyCollection<IPAddress> AvailabilityCheckIpAddresses { get; } = new IPAddress[0];
     }
 }
