@@ -40,7 +40,7 @@ namespace CymeNia.Wpf.Behaviors
                 nameof(DateFormat),
                 typeof(DateTimeFormat),
                 typeof(TextBoxParseToDateBehavior),
-                new PropertyMetadata(DateTimeFormat.DateShort));
+                new PropertyMetadata(DateTimeFormat.ShortDate));
 
         public static readonly DependencyProperty NormalTextBoxStyleProperty =
             DependencyProperty.Register(

@@ -74,7 +74,7 @@ namespace CymeNia.Wpf.Controls
         {
             // The cast throws if the found child is not a UniformWrapPanel; with no panel found,
             // the buttons stay in their template state.
-            _uniformWrapPanel = (UniformWrapPanel)this.FindChild(c => c is UniformWrapPanel);
+            _uniformWrapPanel = (UniformWrapPanel)XamlTreeHelper.FindChild(this, c => c is UniformWrapPanel);
 
             if (_uniformWrapPanel != null)
             {

@@ -156,7 +156,7 @@ namespace CymeNia.Wpf.Controls
             DependencyProperty.Register(nameof(TextBoxStyle), typeof(Style), typeof(TimePicker));
 
         public static readonly DependencyProperty TimeFormatProperty =
-            DependencyProperty.Register(nameof(TimeFormat), typeof(DateTimeFormat), typeof(TimePicker), new PropertyMetadata(DateTimeFormat.Time));
+            DependencyProperty.Register(nameof(TimeFormat), typeof(DateTimeFormat), typeof(TimePicker), new PropertyMetadata(DateTimeFormat.ShortTime));
 
         public static readonly DependencyProperty NormalTextBoxStyleProperty =
             DependencyProperty.Register(nameof(NormalTextBoxStyle), typeof(Style), typeof(TimePicker));

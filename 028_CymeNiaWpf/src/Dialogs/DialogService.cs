@@ -137,7 +137,7 @@ namespace CymeNia.Wpf.Dialogs
                 window.Close();
             };
 
-            var shell = new ShellAdapter(window, isDialog: true);
+            var shell = new ShellAdapter(window, allowCloseWindow: true);
             // Runs before overlay and show, so the view model may call closeDialog early. Closing
             // a window that was never shown is then possible.
             dialogViewModel.OnShowing(showingParameter, closeDialog, shell);
@@ -260,7 +260,7 @@ namespace CymeNia.Wpf.Dialogs
                 window.Close();
             };
 
-            var shell = new ShellAdapter(window, isDialog: true);
+            var shell = new ShellAdapter(window, allowCloseWindow: true);
             dialogViewModel.OnShowing(showingParameter, closeDialog, shell);
 
             if (shouldShowOverlay)
@@ -357,7 +357,7 @@ namespace CymeNia.Wpf.Dialogs
         /// </summary>
         private static void ShowOwnerOverlay(Window popup)
         {
-            GetOwnerAsOverlayableView(popup)?.ShowOverlay(overlayClick: false, keepFocus: true);
+            GetOwnerAsOverlayableView(popup)?.ShowOverlay();
         }
 
         private static void HideOwnerOverlay(Window popup)

@@ -38,7 +38,7 @@ namespace CymeNia.Wpf.Dialogs
             if (window.WindowState == WindowState.Maximized)
             {
                 var rect = new NativeMethods.Rect();
-                if (NativeMethods.GetWindowRect(new WindowInteropHelper(window).Handle, ref rect))
+                if (NativeMethods.GetWindowRect(new WindowInteropHelper(window).Handle, out rect))
                 {
                     return new Point(rect.Left, rect.Top);
                 }

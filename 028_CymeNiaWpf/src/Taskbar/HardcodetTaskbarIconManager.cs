@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Reflection;
-using CymeNia.Wpf.UiThread;
 using CymeNia.Common.Annotations;
 using CymeNia.Common.Win32;
 
