@@ -14,6 +14,9 @@ namespace CymeNia.Installation.ThirdParty
         SignaturePad,
         Way2CallDialer,
         SqlServerLocalDb2012,
-        SqlServerLocalDb2014
+        SqlServerLocalDb2014,
+        ClSqlServerExpress2014,
+        TtSqlServerExpress2014,
+        KlSqlServerExpress2014
     }
 }

@@ -27,17 +27,20 @@ namespace CymeNia.Installation.ThirdParty
         }
 
         /// <summary>
-        /// Returns true only for InstallationStatus.Succeeded; any other status the installer
-        /// reports is folded into false.
+        /// Only InstallationStatus.Succeeded gives a successful result; any other status the
+        /// installer reports gives an unsuccessful result with that status.
         /// </summary>
-        public async Task<bool> InstallThirdPartyAsync(ThirdParties thirdParty, IProgress<InstallationProgress> progress,
-                                                       bool shouldRetryStartDownloadThirdParty = false)
+        public async Task<InstallationResult> InstallThirdPartyAsync(ThirdParties thirdParty, IProgress<InstallationProgress> progress,
+                                                       bool shouldRetryStartDownloadThirdParty = false,
+                                                       InstallationUiMode installationUiMode = InstallationUiMode.Silent)
         {
             LoggerContext.Current.Log(string.Format("Installing {0}...", thirdParty));
 
-            var installationStatus = await _thirdPartyInstallerFactory.Create(thirdParty).DownloadAndInstallAsync(progress, shouldRetryStartDownloadThirdParty);
+            var installationStatus = await _thirdPartyInstallerFactory.Create(thirdParty, installationUiMode).DownloadAndInstallAsync(progress, shouldRetryStartDownloadThirdParty);
 
-            return installationStatus == InstallationStatus.Succeeded;
+            return installationStatus == InstallationStatus.Succeeded
+                ? InstallationResult.CreateSuccessful()
+                : InstallationResult.CreateUnsuccessful(installationStatus);
         }
 
         /// <summary>

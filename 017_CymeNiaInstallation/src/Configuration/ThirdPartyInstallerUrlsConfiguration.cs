@@ -48,7 +48,7 @@ namespace CymeNia.Installation.Configuration
         public string EpsonReceiptPrinterDriverX64Url => Settings.EpsonReceiptPrinterDriverX64Url;
 
         /// <summary>
-        /// This address and the two database installer addresses below are exposed here but not
+        /// This address and the database installer addresses below are exposed here but not
         /// passed by any installation step in this assembly.
         /// </summary>
         public string TopazSignaturePadDriverUrl => Settings.TopazSignaturePadDriverUrl;
@@ -56,6 +56,10 @@ namespace CymeNia.Installation.Configuration
         public string SqlServerLocalDbInstallerUrl => Settings.SqlServerLocalDbInstallerUrl;
 
         public string SqlServerLocalDb2014InstallerUrl => Settings.SqlServerLocalDb2014InstallerUrl;
+
+        public string SqlServerExpress2014X86Url => Settings.SqlServerExpress2014X86Url;
+
+        public string SqlServerExpress2014X64Url => Settings.SqlServerExpress2014X64Url;
 
         #endregion
     }

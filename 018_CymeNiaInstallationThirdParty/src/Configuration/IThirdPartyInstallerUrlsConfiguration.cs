@@ -58,6 +58,8 @@ namespace CymeNia.Installation.ThirdParty.Configuration
         /// </summary>
         string SqlServerLocalDbInstallerUrl { get; }
         string SqlServerLocalDb2014InstallerUrl { get; }
+        string SqlServerExpress2014X86Url { get; }
+        string SqlServerExpress2014X64Url { get; }
         #endregion
     }
 }

@@ -5,6 +5,6 @@ namespace CymeNia.Installation.ThirdParty.Installation
     /// </summary>
     public interface IInstallerFactory
     {
-        IInstaller Create(ThirdParties thirdParty);
+        IInstaller Create(ThirdParties thirdParty, InstallationUiMode installationUiMode = InstallationUiMode.Silent);
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using CymeNia.Common.Annotations;
 using CymeNia.Common.DownloadManagement;
+using CymeNia.Common.FileSystemUtilities;
 using CymeNia.Common.SystemUtilities;
 using CymeNia.Installation.ThirdParty.Configuration;
 using CymeNia.Installation.ThirdParty.Installation.Installers;
@@ -23,6 +24,7 @@ namespace CymeNia.Installation.ThirdParty.Installation
         private readonly IFileDownloadManager _fileDownloadManager;
         private readonly IThirdPartyInstalledCheckerFactory _thirdPartyInstalledCheckerFactory;
         private readonly ILauncher _launcher;
+        private readonly IFileManager _fileManager;
 
         public InstallerFactory(
             IThirdPartyInstallerUrlsConfiguration thirdPartyInstallerUrlConfiguration,
@@ -32,7 +34,8 @@ namespace CymeNia.Installation.ThirdParty.Installation
             IVisualCppRedistributableInstaller visualCppRedistributableInstaller,
             IFileDownloadManager fileDownloadManager,
             IThirdPartyInstalledCheckerFactory thirdPartyInstalledCheckerFactory,
-            ILauncher launcher)
+            ILauncher launcher,
+            IFileManager fileManager)
         {
             _thirdPartyInstallerUrlConfiguration = thirdPartyInstallerUrlConfiguration;
             _obsoleteAmbirDriverUninstaller = obsoleteAmbirDriverUninstaller;
@@ -42,11 +45,12 @@ namespace CymeNia.Installation.ThirdParty.Installation
             _fileDownloadManager = fileDownloadManager;
             _thirdPartyInstalledCheckerFactory = thirdPartyInstalledCheckerFactory;
             _launcher = launcher;
+            _fileManager = fileManager;
         }
 
-        public IInstaller Create(ThirdParties thirdParty)
+        public IInstaller Create(ThirdParties thirdParty, InstallationUiMode installationUiMode = InstallationUiMode.Silent)
         {
-            var installerConfigurationFactory = GetInstallerConfigurationFactory(thirdParty);
+            var installerConfigurationFactory = GetInstallerConfigurationFactory(thirdParty, installationUiMode);
 
             var installerConfig = installerConfigurationFactory.GetInstallerConfig();
             var installerBehavior = installerConfigurationFactory.GetInstallerBehavior();
@@ -54,7 +58,7 @@ namespace CymeNia.Installation.ThirdParty.Installation
             return new Installer(installerConfig, installerBehavior, _fileDownloadManager, _launcher);
         }
 
-        private IInstallerConfigurationFactory GetInstallerConfigurationFactory(ThirdParties thirdParty)
+        private IInstallerConfigurationFactory GetInstallerConfigurationFactory(ThirdParties thirdParty, InstallationUiMode installationUiMode)
         {
             var thirdPartyInstalledChecker = _thirdPartyInstalledCheckerFactory.CreateFrom(thirdParty);
 
@@ -111,9 +115,25 @@ namespace CymeNia.Installation.ThirdParty.Installation
                     return new SqlServerLocalDb2014InstallerConfigurationFactory(
                         thirdPartyInstalledChecker,
                         _thirdPartyInstallerUrlConfiguration.SqlServerLocalDb2014InstallerUrl);
+                case ThirdParties.ClSqlServerExpress2014:
+                    return new ClSqlServerExpress2014InstallerConfigurationFactory(
+                        thirdPartyInstalledChecker, _launcher, _fileManager, GetSqlServerExpress2014Url(), installationUiMode);
+                case ThirdParties.TtSqlServerExpress2014:
+                    return new TtSqlServerExpress2014InstallerConfigurationFactory(
+                        thirdPartyInstalledChecker, _launcher, _fileManager, GetSqlServerExpress2014Url(), installationUiMode);
+                case ThirdParties.KlSqlServerExpress2014:
+                    return new KlSqlServerExpress2014InstallerConfigurationFactory(
+                        thirdPartyInstalledChecker, _launcher, _fileManager, GetSqlServerExpress2014Url(), installationUiMode);
                 default:
                     throw new ArgumentOutOfRangeException(nameof(thirdParty), thirdParty, null);
             }
+        }
+
+        private string GetSqlServerExpress2014Url()
+        {
+            return Environment.Is64BitOperatingSystem
+                ? _thirdPartyInstallerUrlConfiguration.SqlServerExpress2014X64Url
+                : _thirdPartyInstallerUrlConfiguration.SqlServerExpress2014X86Url;
         }
     }
 }

@@ -57,6 +57,15 @@ namespace CymeNia.Installation.ThirdParty.ThirdPartyInstalledCheck
                 case ThirdParties.SqlServerLocalDb2014:
                     return new SqlServerLocalDb2014InstalledChecker(_registryEditor);
 
+                case ThirdParties.ClSqlServerExpress2014:
+                    return new ClSqlServerExpress2014InstalledChecker(_registryEditor);
+
+                case ThirdParties.TtSqlServerExpress2014:
+                    return new TtSqlServerExpress2014InstalledChecker(_registryEditor);
+
+                case ThirdParties.KlSqlServerExpress2014:
+                    return new KlSqlServerExpress2014InstalledChecker(_registryEditor);
+
                 default:
                     throw new ArgumentOutOfRangeException(nameof(thirdParty), thirdParty, null);
             }

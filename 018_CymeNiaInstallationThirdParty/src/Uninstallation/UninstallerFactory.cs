@@ -20,6 +20,7 @@ namespace CymeNia.Installation.ThirdParty.Uninstallation
         private readonly IFileManager _fileManager;
         private readonly IProductCodeInfoViewer _productCodeInfoViewer;
         private readonly IFileDownloadManager _fileDownloadManager;
+        private readonly IRegistryEditor _registryEditor;
         
         private readonly IApplicationsDependingDymoTerminator _applicationsDependingDymoTerminator;
 
@@ -37,6 +38,7 @@ namespace CymeNia.Installation.ThirdParty.Uninstallation
             _fileManager = fileManager;
             _productCodeInfoViewer = productCodeInfoViewer;
             _fileDownloadManager = fileDownloadManager;
+            _registryEditor = registryEditor;
             _thirdPartyInstallerUrlsConfiguration = thirdPartyInstallerUrlsConfiguration;
             _applicationsDependingDymoTerminator = applicationsDependingDymoTerminator;
             _thirdPartyInstalledCheckerFactory = thirdPartyInstalledCheckerFactory;
@@ -78,6 +80,12 @@ namespace CymeNia.Installation.ThirdParty.Uninstallation
                     return new TopazSignaturePadDriverUninstallerConfigurationFactory(installedChecker, _launcher, _productCodeInfoViewer);
                 case ThirdParties.Way2CallDialer:
                     return new Way2CallDialerDriverUninstallerConfigurationFactory(installedChecker, _launcher, _fileDownloadManager, _fileManager, _thirdPartyInstallerUrlsConfiguration);
+                case ThirdParties.ClSqlServerExpress2014:
+                    return new ClSqlServerExpress2014UninstallerConfigurationFactory(installedChecker, _launcher, _registryEditor);
+                case ThirdParties.TtSqlServerExpress2014:
+                    return new TtSqlServerExpress2014UninstallerConfigurationFactory(installedChecker, _launcher, _registryEditor);
+                case ThirdParties.KlSqlServerExpress2014:
+                    return new KlSqlServerExpress2014UninstallerConfigurationFactory(installedChecker, _launcher, _registryEditor);
                 // The LocalDB entries are recognised values but have no uninstaller, so they get
                 // NotSupportedException rather than the out-of-range error.
                 case ThirdParties.SqlServerLocalDb2012:

@@ -64,7 +64,7 @@ namespace CymeNia.Installation.ThirdParty.Installation.Installers
             IDownloadOperation downloadOperation = downloadOperationResult.Result;
             progress.Report(new InstallationProgress(InstallationState.Downloading, downloadOperation));
             DownloadResult downloadResult = await downloadOperation.StartAsync();
-            if (downloadResult != DownloadResult.Succeeded)
+            if (downloadResult != DownloadResult.Completed)
             {
                 LoggerContext.Current.LogWarning("---Failed to download installer.");
                 return InstallationStatus.NoInternetConnection;
@@ -103,7 +103,7 @@ namespace CymeNia.Installation.ThirdParty.Installation.Installers
                     LoggerContext.Current.LogWarning($"---Installation failed. Exit code = {exitCode}");
                 }
 
-                return InstallationStatus.Succeeded;
+                return isInstalled ? InstallationStatus.Succeeded : InstallationStatus.Failed;
             }
             finally
             {

@@ -42,7 +42,7 @@ namespace CymeNia.Installation.ThirdParty.Uninstallation.ThirdPartyUninstallerCo
 
             var arguments = string.Format("{0} {1}{2}", Silent, ConfigFileConfiguration, _tempConfigFileName);
 
-            return new UninstallerConfig(_driverInstalledChecker.CheckIfThirdPartyInstalled, arguments, postActions: postActions);
+            return new UninstallerConfig(_driverInstalledChecker.CheckIfThirdPartyInstalled, arguments, postUninstallActions: postActions);
         }
 
         public IUninstallerBehavior GetUninstallerBehavior()

@@ -70,7 +70,7 @@ namespace CymeNia.Installation.ThirdParty.Uninstallation.ThirdPartyUninstallerCo
             }
 
             var result = await downloadOperation.Result.StartAsync();
-            if (result != DownloadResult.Success)
+            if (result != DownloadResult.Completed)
             {
                 return false;
             }
