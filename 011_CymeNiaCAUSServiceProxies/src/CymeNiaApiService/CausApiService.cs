@@ -144,8 +144,7 @@ namespace CymeNia.CAUS.ServiceProxies.CymeNiaApiService
 
             var response = await GetAsync<GetCollectionDataContract<ApplicationDataContract>>(
                 ApiResource.Applications,
-                method,
-                shouldCacheGetRequest: false);
+                method);
 
             return response?.Value;
         }
@@ -165,7 +164,7 @@ namespace CymeNia.CAUS.ServiceProxies.CymeNiaApiService
                 _deviceIdProvider.DeviceId,
                 versionFilter);
 
-            var response = await GetAsync<GetCollectionDataContract<ApplicationDataContract>>(ApiResource.Applications, method, shouldCacheGetRequest: false);
+            var response = await GetAsync<GetCollectionDataContract<ApplicationDataContract>>(ApiResource.Applications, method);
             // SingleOrDefault throws if the service returns more than one row for the id, and
             // yields null when there are none.
             return response?.Value.SingleOrDefault();
@@ -179,8 +178,7 @@ namespace CymeNia.CAUS.ServiceProxies.CymeNiaApiService
             var method = string.Format(FormatMethod(GetActiveApplicationsMethodPattern), filteredVersionsExpand)
                          + GetActiveApplicationsMethodFilter(applicationIds);
 
-            // This is one of only two cached reads; the rest are fetched afresh on every call.
-            var response = await GetAsync<GetCollectionDataContract<ApplicationDataContract>>(ApiResource.Applications, method, shouldCacheGetRequest: true);
+            var response = await GetAsync<GetCollectionDataContract<ApplicationDataContract>>(ApiResource.Applications, method);
             return response?.Value;
         }
 
@@ -193,7 +191,7 @@ namespace CymeNia.CAUS.ServiceProxies.CymeNiaApiService
             // The filter starts with '&' because the method already carries a query string.
             method += GetApplicationVersionsMethodFilter(shouldIncludeInactive, applicationIds);
 
-            var response = await GetAsync<GetCollectionDataContract<ApplicationVersionDataContract>>(ApiResource.Applications, method, shouldCacheGetRequest: false);
+            var response = await GetAsync<GetCollectionDataContract<ApplicationVersionDataContract>>(ApiResource.Applications, method);
             return response?.Value;
         }
 
@@ -204,7 +202,7 @@ namespace CymeNia.CAUS.ServiceProxies.CymeNiaApiService
             var method = string.Format(GetApplicationVersionsWithDependenciesMethod, skip, take)
                          + string.Format("&$filter=ApplicationId eq {0}", applicationId);
 
-            var response = await GetAsync<GetCollectionDataContract<ApplicationVersionDataContract>>(ApiResource.Applications, method, shouldCacheGetRequest: false);
+            var response = await GetAsync<GetCollectionDataContract<ApplicationVersionDataContract>>(ApiResource.Applications, method);
             return response?.Value;
         }
 
@@ -213,13 +211,13 @@ namespace CymeNia.CAUS.ServiceProxies.CymeNiaApiService
             // deviceId is inserted unquoted and unescaped, so it must already be in the form the
             // service expects inside the filter.
             var method = string.Format(GetDeviceApplicationXrefsForDeviceMethodPattern, deviceId);
-            var response = await GetAsync<GetCollectionDataContract<ApplicationDeviceXrefDataContract>>(ApiResource.Applications, method, shouldCacheGetRequest: false);
+            var response = await GetAsync<GetCollectionDataContract<ApplicationDeviceXrefDataContract>>(ApiResource.Applications, method);
             return response?.Value;
         }
 
         public async Task<ModuleDataContract> GetKeyLinkModuleAsync()
         {
-            var response = await GetAsync<ModulesInfoDataContract>(ApiResource.Modules, GetKeyLinkModuleMethod, shouldCacheGetRequest: true);
+            var response = await GetAsync<ModulesInfoDataContract>(ApiResource.Modules, GetKeyLinkModuleMethod);
 
             // Null when the request yields no response or the response lacks a KeyLink entry.
             return response?.KeyLink;

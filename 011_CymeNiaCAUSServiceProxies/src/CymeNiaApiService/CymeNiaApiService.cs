@@ -82,10 +82,10 @@ namespace CymeNia.CAUS.ServiceProxies.CymeNiaApiService
                     }));
 
                     // Any non-success status means the credentials were refused, so it returns
-                    // shouldRetry false, unlike transport failures.
+                    // isNetworkError false, unlike transport failures.
                     if (!httpResponseMessage.IsSuccessStatusCode)
                     {
-                        return AuthenticationResponse.CreateUnsuccessful(shouldRetry: false);
+                        return AuthenticationResponse.CreateUnsuccessful(isNetworkError: false);
                     }
 
                     var serializedContent = await httpResponseMessage.Content.ReadAsStringAsync();
@@ -96,12 +96,12 @@ namespace CymeNia.CAUS.ServiceProxies.CymeNiaApiService
                     // stored tokens stay as they were.
                     if (string.IsNullOrEmpty(authenticationResultDataContract?.AccessToken))
                     {
-                        return AuthenticationResponse.CreateUnsuccessful(shouldRetry: false);
+                        return AuthenticationResponse.CreateUnsuccessful(isNetworkError: false);
                     }
 
                     // The tokens are stored before the claims are parsed. If ReadJwtToken throws
                     // on a malformed token, the new tokens are kept anyway and the catch block
-                    // reports shouldRetry true.
+                    // reports isNetworkError true.
                     _accessToken = authenticationResultDataContract.AccessToken;
                     _refreshToken = authenticationResultDataContract.RefreshToken;
 
@@ -113,7 +113,7 @@ namespace CymeNia.CAUS.ServiceProxies.CymeNiaApiService
             catch (Exception exception)
             {
                 // Exceptions that IsCatchableExceptionType rejects are rethrown unchanged. All
-                // others become an unsuccessful response marked shouldRetry, since the server was
+                // others become an unsuccessful response marked isNetworkError, since the server was
                 // never answered.
                 if (!exception.IsCatchableExceptionType())
                 {
@@ -121,7 +121,7 @@ namespace CymeNia.CAUS.ServiceProxies.CymeNiaApiService
                 }
 
                 LoggerContext.Current.LogError("Failed to send authentication request.", exception);
-                return AuthenticationResponse.CreateUnsuccessful(shouldRetry: true);
+                return AuthenticationResponse.CreateUnsuccessful(isNetworkError: true);
             }
         }
 
@@ -146,7 +146,7 @@ namespace CymeNia.CAUS.ServiceProxies.CymeNiaApiService
                     {
                         SessionExpired.RaiseEvent(this);
 
-                        return AuthenticationResponse.CreateUnsuccessful(shouldRetry: false);
+                        return AuthenticationResponse.CreateUnsuccessful(isNetworkError: false);
                     }
 
                     var serializedContent = await httpResponseMessage.Content.ReadAsStringAsync();
@@ -155,7 +155,7 @@ namespace CymeNia.CAUS.ServiceProxies.CymeNiaApiService
 
                     if (string.IsNullOrEmpty(authenticationResultDataContract?.AccessToken))
                     {
-                        return AuthenticationResponse.CreateUnsuccessful(shouldRetry: false);
+                        return AuthenticationResponse.CreateUnsuccessful(isNetworkError: false);
                     }
 
                     _accessToken = authenticationResultDataContract.AccessToken;
@@ -177,7 +177,7 @@ namespace CymeNia.CAUS.ServiceProxies.CymeNiaApiService
                 }
 
                 LoggerContext.Current.LogError("Failed to send refresh access token request.", exception);
-                return AuthenticationResponse.CreateUnsuccessful(shouldRetry: true);
+                return AuthenticationResponse.CreateUnsuccessful(isNetworkError: true);
             }
         }
 
