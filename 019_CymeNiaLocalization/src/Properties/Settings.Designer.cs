@@ -38,5 +38,35 @@ namespace CymeNia.Localization.Properties
                 return ((string)(this["FallbackApplicationLanguage"]));
             }
         }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string PreviousSystemLanguage
+        {
+            get
+            {
+                return ((string)(this["PreviousSystemLanguage"]));
+            }
+            set
+            {
+                this["PreviousSystemLanguage"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string SelectedApplicationLanguage
+        {
+            get
+            {
+                return ((string)(this["SelectedApplicationLanguage"]));
+            }
+            set
+            {
+                this["SelectedApplicationLanguage"] = value;
+            }
+        }
     }
 }
