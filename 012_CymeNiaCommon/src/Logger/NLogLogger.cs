@@ -72,7 +72,7 @@ namespace CymeNia.Common.Logger
 
         public void LogTrace(string message, System.Exception ex)
         {
-            _logger.Trace(message, ex);
+            _logger.Trace(ex, message);
         }
 
         public void Log(string message, params object[] parameters)
@@ -87,7 +87,7 @@ namespace CymeNia.Common.Logger
 
         public void LogWarning(string message, System.Exception ex)
         {
-            _logger.Warn(message, ex);
+            _logger.Warn(ex, message);
         }
 
         public void LogError(string message, params object[] parameters)
@@ -97,12 +97,12 @@ namespace CymeNia.Common.Logger
 
         public void LogError(string message, System.Exception ex)
         {
-            _logger.Error(message, ex);
+            _logger.Error(ex, message);
         }
 
         public void LogFatalError(string message, System.Exception ex)
         {
-            _logger.Fatal(message, ex);
+            _logger.Fatal(ex, message);
         }
     }
 }
