@@ -5,6 +5,7 @@ using CymeNia.Common.Configuration;
 using CymeNia.Common.FileSystemUtilities;
 using CymeNia.Common.RegistryManagement;
 using CymeNia.Common.SystemUtilities;
+using CymeNia.Tests.Support;
 using Xunit;
 
 namespace CymeNia.Tests.Common
@@ -14,6 +15,7 @@ namespace CymeNia.Tests.Common
         [Fact]
         public void CommonConfigManagerSavesTheUpgradeFlag()
         {
+            TestEnvironment.UseTemporaryRegistry();
             var configManager = new CommonConfigManager();
 
             configManager.IsConfigUpgradeRequired = false;

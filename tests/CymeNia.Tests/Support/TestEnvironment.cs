@@ -31,8 +31,8 @@ namespace CymeNia.Tests.Support
         }
 
         /// <summary>
-        /// Touch before the first registry access so that Mono keeps its registry in a temporary
-        /// folder.
+        /// Touch before the first registry or app-data access so that Mono keeps its registry, and
+        /// Common its app-data folder, in temporary folders.
         /// </summary>
         public static void UseTemporaryRegistry()
         {
