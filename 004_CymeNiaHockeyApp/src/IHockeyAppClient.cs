@@ -2,6 +2,8 @@ namespace CymeNia.HockeyApp
 {
     using System.Collections.Generic;
     using System.Threading.Tasks;
+    using CymeNia.MantisBT;
+    using CymeNia.Sentry;
 
 
     /// <summary>

@@ -1,0 +1,40 @@
+// Small stand-in for the GoogleAnalyticsTracker package (Measurement Protocol client), written from its callers in this repo.
+namespace GoogleAnalyticsTracker.Core.TrackerParameters.Interface
+{
+    public interface IGeneralParameters
+    {
+        string CacheBuster { get; set; }
+    }
+
+    public interface IHitParameters
+    {
+        string HitType { get; }
+    }
+
+    public interface IUserParameters
+    {
+        string ClientId { get; set; }
+
+        string UserId { get; set; }
+    }
+
+    public interface ISystemInfoParameters
+    {
+        string UserLanguage { get; set; }
+    }
+
+    public interface IContentInformationParameters
+    {
+        string DocumentLocationUrl { get; set; }
+
+        string DocumentTitle { get; set; }
+    }
+
+    public interface ISessionParameters
+    {
+    }
+
+    public interface ITrafficSourcesParameters
+    {
+    }
+}
