@@ -8,7 +8,6 @@ namespace GoogleAnalyticsTracker.Core.TrackerParameters.Interface
 
     public interface IHitParameters
     {
-        string HitType { get; }
     }
 
     public interface IUserParameters
@@ -25,9 +24,6 @@ namespace GoogleAnalyticsTracker.Core.TrackerParameters.Interface
 
     public interface IContentInformationParameters
     {
-        string DocumentLocationUrl { get; set; }
-
-        string DocumentTitle { get; set; }
     }
 
     public interface ISessionParameters
