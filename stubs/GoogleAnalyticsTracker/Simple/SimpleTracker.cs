@@ -35,7 +35,7 @@ namespace GoogleAnalyticsTracker.Simple
         /// <summary>
         /// The collector every tracker sends to.
         /// </summary>
-        public static string BeaconUrl { get; set; } = "https://www.google-analytics.com/collect";
+        public static string BeaconUrl { get; set; } = "https://collector.example/collect";
 
         public AnalyticsSession AnalyticsSession { get; }
 
