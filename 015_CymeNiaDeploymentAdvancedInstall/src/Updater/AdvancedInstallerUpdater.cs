@@ -192,11 +192,11 @@ namespace CymeNia.Deployment.AdvancedInstaller.Updater
             var fileName = GetInstallerFileName(installerUri);
             var downloadToCreateResult = await _fileDownloadManager.CreateDownloadAsync(installerUri, Path.Combine(downloadingFolder, fileName));
 
-            // A download that cannot be created returns Invalid without creating handlers, though
+            // A download that cannot be created returns Failed without creating handlers, though
             // the target folder has already been created.
             if (!downloadToCreateResult.IsSuccessful)
             {
-                return DownloadResult.Invalid;
+                return DownloadResult.Failed;
             }
 
             var downloadingOperation = downloadToCreateResult.Result;
