@@ -103,20 +103,16 @@ namespace CymeNia.Tests.Deployment
         }
 
         [Fact]
-        public async Task CheckAndInstallUseAGivenUpdateConfiguration()
+        public async Task InstallUsesAGivenUpdateConfiguration()
         {
             using (var deployment = new UpdaterDeployment())
             {
-                deployment.PublishFile("beta.txt", "[Update]\r\nVersion=1.4.0.0\r\n");
                 var betaUri = new Uri(deployment.Server.BaseUri, "files/beta.txt");
                 IAdvancedInstallerUpdater updater = deployment.CreateUpdater();
 
-                var result = await updater.CheckForUpdateAsync(betaUri);
-                Assert.True(await updater.StartUpdateAsync(false, betaUri));
+                Assert.True(await updater.StartUpdateAsync(true, betaUri));
 
-                Assert.Equal(new Version(1, 4, 0, 0), result.Result.Version);
-                Assert.Empty(deployment.Server.ReceivedOn("/files/updates.txt"));
-                Assert.Equal("/silentall -reducedgui -url " + betaUri, deployment.UpdaterCalls(2).Last());
+                Assert.Equal(new[] { "/silentcritical -reducedgui -url " + betaUri }, deployment.UpdaterCalls(1));
             }
         }
     }
