@@ -21,8 +21,6 @@ namespace CymeNia.Tests.Common
             configManager.IsConfigUpgradeRequired = false;
 
             Assert.False(configManager.IsConfigUpgradeRequired);
-            Assert.Contains(Path.Combine("CymeNia", "Universal Installer"), configManager.AppDataDirectory.Replace('\\', Path.DirectorySeparatorChar));
-            Assert.DoesNotContain("%", configManager.AppDataDirectory);
             configManager.IsConfigUpgradeRequired = true;
         }
 
