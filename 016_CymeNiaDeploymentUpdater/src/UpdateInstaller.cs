@@ -8,7 +8,7 @@ namespace CymeNia.Deployment.Updater
     [UsedImplicitly]
     public sealed class UpdateInstaller : IUpdateInstaller
     {
-        private const string UpdateInstallationUtilityPath = "UpdateInstallationUtility/CymeNia.Deployment.Updater.Utility.exe";
+        private const string UpdateInstallationUtilityPath = "UpdateInstallationUtility\\CymeNia.Deployment.Updater.Utility.exe";
 
         private readonly ILauncher _launcher;
         private readonly IFileManager _fileManager;

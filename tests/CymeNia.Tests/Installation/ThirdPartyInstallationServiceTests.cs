@@ -252,8 +252,8 @@ namespace CymeNia.Tests.Installation
             Environment.SetEnvironmentVariable("ProgramW6432", programFiles);
             try
             {
-                // On Windows a path under Program Files; here one file name.
                 var uninstaller = Path.Combine(programFiles, @"InstallShield Installation Information\{DB558240-A8C4-45C0-93DE-C6465DF32C6D}\setup.exe");
+                Directory.CreateDirectory(Path.Combine(programFiles, "InstallShield Installation Information", "{DB558240-A8C4-45C0-93DE-C6465DF32C6D}"));
                 File.WriteAllText(uninstaller, string.Empty);
                 _registryEditor.CreateRegistryKey(MotorolaKey, RegistryHive.LocalMachine, true);
                 string responseFile = null;
