@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using CymeNia.Common;
+using CymeNia.Installation.ThirdParty.Installation;
 using CymeNia.UniversalInstaller.Foundation.SupportedApplicationsManagement;
 
 namespace CymeNia.UniversalInstaller.Foundation.Interfaces
@@ -50,5 +51,23 @@ namespace CymeNia.UniversalInstaller.Foundation.Interfaces
         Uri ConnectorLearnMoreUri { get; }
 
         Uri TimeTrackerLearnMoreUri { get; }
+
+        InstallationUiMode DefaultSqlServerExpress2014InstallationUiMode { get; }
+
+        /// <summary>
+        /// Free space, in bytes, the system drive must keep for drivers, for any application and
+        /// for each application.
+        /// </summary>
+        long DriversAvailableFreeSpaceLimitBytes { get; }
+
+        long WarningLowDiskSpaceLimitBytes { get; }
+
+        long ConciergeLinkAvailableFreeSpaceLimitBytes { get; }
+
+        long ConnectorAvailableFreeSpaceLimitBytes { get; }
+
+        long TimeTrackerAvailableFreeSpaceLimitBytes { get; }
+
+        long KeyLinkAvailableFreeSpaceLimitBytes { get; }
     }
 }

@@ -21,9 +21,9 @@ namespace CymeNia.UniversalInstaller.Foundation.PrerequisitesInstallation
         /// </summary>
         private static readonly IReadOnlyCollection<ThirdParties> ShouldUninstallBeforeInstallPrerequisites = new[]
                                                                                                             {
-                                                                                                                ThirdParties.ClSqlServer2008R2Express,
-                                                                                                                ThirdParties.TtSqlServer2008R2Express,
-                                                                                                                ThirdParties.KlSqlServer2008R2Express
+                                                                                                                ThirdParties.ClSqlServerExpress2014,
+                                                                                                                ThirdParties.TtSqlServerExpress2014,
+                                                                                                                ThirdParties.KlSqlServerExpress2014
                                                                                                             };
 
         private readonly IThirdPartyInstallationService _thirdPartyInstallationService;
@@ -51,19 +51,19 @@ namespace CymeNia.UniversalInstaller.Foundation.PrerequisitesInstallation
             var prerequisitesToInstall = new List<ThirdParties>();
             if (CheckIfShouldInstallClSqlServer(applications))
             {
-                prerequisitesToInstall.Add(ThirdParties.ClSqlServer2008R2Express);
+                prerequisitesToInstall.Add(ThirdParties.ClSqlServerExpress2014);
                 shouldInstallPrerequisites = true;
             }
 
             if (CheckIfShouldInstallTtSqlServer(applications))
             {
-                prerequisitesToInstall.Add(ThirdParties.TtSqlServer2008R2Express);
+                prerequisitesToInstall.Add(ThirdParties.TtSqlServerExpress2014);
                 shouldInstallPrerequisites = true;
             }
 
             if (CheckIfShouldInstallKlSqlServer(applications))
             {
-                prerequisitesToInstall.Add(ThirdParties.KlSqlServer2008R2Express);
+                prerequisitesToInstall.Add(ThirdParties.KlSqlServerExpress2014);
                 shouldInstallPrerequisites = true;
             }
 
@@ -164,7 +164,7 @@ namespace CymeNia.UniversalInstaller.Foundation.PrerequisitesInstallation
                 return false; // Concierge Link is not being installed.
             }
 
-            return !_thirdPartyInstallationService.CheckIfThirdPartyInstalled(ThirdParties.ClSqlServer2008R2Express);
+            return !_thirdPartyInstallationService.CheckIfThirdPartyInstalled(ThirdParties.ClSqlServerExpress2014);
         }
 
         /// <summary>
@@ -177,7 +177,7 @@ namespace CymeNia.UniversalInstaller.Foundation.PrerequisitesInstallation
                 return false; // Time Tracker is not being installed.
             }
 
-            return !_thirdPartyInstallationService.CheckIfThirdPartyInstalled(ThirdParties.TtSqlServer2008R2Express);
+            return !_thirdPartyInstallationService.CheckIfThirdPartyInstalled(ThirdParties.TtSqlServerExpress2014);
         }
 
         /// <summary>
@@ -190,7 +190,7 @@ namespace CymeNia.UniversalInstaller.Foundation.PrerequisitesInstallation
                 return false; // Key Link is not being installed.
             }
 
-            return !_thirdPartyInstallationService.CheckIfThirdPartyInstalled(ThirdParties.KlSqlServer2008R2Express);
+            return !_thirdPartyInstallationService.CheckIfThirdPartyInstalled(ThirdParties.KlSqlServerExpress2014);
         }
     }
 }

@@ -60,12 +60,12 @@ namespace CymeNia.UniversalInstaller.Foundation.Reporting
 
         public async Task<bool> SendReportAsync(string name, string email, string phone, string building, string message)
         {
-            return await SendRegularReport(name, email, phone, building, message, ReportType.RegularReport);
+            return await SendRegularReport(name, email, phone, building, message, ReportType.Report);
         }
 
         public async Task<bool> SendCrashReportAsync(string name, string email, string phone, string building, string message)
         {
-            return await SendRegularReport(name, email, phone, building, message, ReportType.CrashReport);
+            return await SendRegularReport(name, email, phone, building, message, ReportType.Crash);
         }
 
         private async Task<bool> SendRegularReport(
@@ -116,11 +116,9 @@ namespace CymeNia.UniversalInstaller.Foundation.Reporting
         {
             return await _reportAttachmentsService.GetReportAttachmentsAsync(
                 new List<AttachmentType> {
-                    AttachmentType.Screenshot,
-                    AttachmentType.InstallationLog,
-                    AttachmentType.SoftwareInstallerLog,
-                    AttachmentType.SoftwareInstallationLog,
-                    AttachmentType.Diagnostic
+                    AttachmentType.ApplicationEventLog,
+                    AttachmentType.CurrentAppLog,
+                    AttachmentType.AdditionalInfo
                 });
         }
 

@@ -7,7 +7,7 @@ using CymeNia.UniversalInstaller.Foundation.SupportedApplicationsManagement;
 namespace CymeNia.UniversalInstaller.Foundation.ApplicationInstallation.UninstallActions
 {
     /// <summary>
-    /// On uninstall, records an uninstall stop reason for the Manager service. Revert clears that
+    /// On uninstall, records an uninstall stop reason for the Connector service. Revert clears that
     /// reason if the uninstall is rolled back.
     /// </summary>
     sealed class BlcUninstallAction : ICustomAction
@@ -21,12 +21,12 @@ namespace CymeNia.UniversalInstaller.Foundation.ApplicationInstallation.Uninstal
 
         public void Execute()
         {
-            _monitoringStorage.StoreStopReason(ApplicationService.Manager, ApplicationServiceStopReason.Uninstall, null);
+            _monitoringStorage.StoreStopReason(ApplicationService.Connector, ApplicationServiceStopReason.Uninstall, null);
         }
 
         public void Revert()
         {
-            _monitoringStorage.ResetStopReason(ApplicationService.Manager);
+            _monitoringStorage.ResetStopReason(ApplicationService.Connector);
         }
     }
 
