@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using CymeNia.Common.RegistryManagement;
+using CymeNia.Common.SystemUtilities;
+using CymeNia.Common.SystemUtilities.FileExecution;
+using CymeNia.Installation.ThirdParty.Installation;
+using CymeNia.UniversalInstaller.Foundation.Interfaces;
+using CymeNia.UniversalInstaller.Foundation.SupportedApplicationsManagement;
+
+namespace CymeNia.Tests.Foundation
+{
+    /// <summary>
+    /// The foundation settings; their implementation comes with the program's composition.
+    /// </summary>
+    internal sealed class FoundationConfiguration : IUniversalInstallerFoundationConfiguration
+    {
+        public bool ShouldCheckForAppUpdate { get; set; }
+        public bool IsAnalyticsEnabled { get; set; } = true;
+        public bool IsConfigUpgradeRequired => false;
+        public string SupportPhoneNumber => null;
+        public string SupportPhoneNumberInternational => null;
+        public string SupportPhoneNumberExtension => null;
+        public Uri TermsUri => null;
+        public Uri PrivacyUri => null;
+        public Uri CymeNiaSiteUri => null;
+        public string CymeNiaSiteName => null;
+        public DateTime SupportWorkTimeStart => default(DateTime);
+        public DateTime SupportWorkTimeEnd => default(DateTime);
+        public string BlcWindowsServiceName => null;
+        public IReadOnlyCollection<SupportedApplication> SupportedApplications => null;
+        public Uri ConciergeLinkLearnMoreUri => null;
+        public Uri ConnectorLearnMoreUri => null;
+        public Uri TimeTrackerLearnMoreUri => null;
+        public InstallationUiMode DefaultSqlServerExpress2014InstallationUiMode { get; set; } = InstallationUiMode.QuietSimple;
+        public long DriversAvailableFreeSpaceLimitBytes { get; set; }
+        public long WarningLowDiskSpaceLimitBytes { get; set; }
+        public long ConciergeLinkAvailableFreeSpaceLimitBytes { get; set; }
+        public long ConnectorAvailableFreeSpaceLimitBytes { get; set; }
+        public long TimeTrackerAvailableFreeSpaceLimitBytes { get; set; }
+        public long KeyLinkAvailableFreeSpaceLimitBytes { get; set; }
+
+        public void Upgrade()
+        {
+        }
+    }
+
+    /// <summary>
+    /// Windows folders that Mono leaves empty (System, Program Files) or shares with the user, moved
+    /// into a temporary folder.
+    /// </summary>
+    internal sealed class TemporaryWindowsFolders : EnvironmentInfoService, IEnvironmentInfoService
+    {
+        public TemporaryWindowsFolders(string root) : base(new RegistryEditor())
+        {
+            SystemDirectory = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, "System32")).FullName;
+            ProgramFilesDirectory = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, "Program Files")).FullName;
+            ApplicationDataLocalDirectory = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, "Local")).FullName;
+        }
+
+        public string SystemDirectory { get; }
+        public string ProgramFilesDirectory { get; }
+        public string ApplicationDataLocalDirectory { get; }
+    }
+
+    /// <summary>
+    /// Replaces the start of an installed application: each start is recorded.
+    /// </summary>
+    internal sealed class ApplicationStarts : ILauncher
+    {
+        public readonly List<string> Calls = new List<string>();
+
+        public bool LaunchFile(string path, string arguments, bool runAsAdmin, bool useShellExecute)
+        {
+            Calls.Add($"{path} as admin {runAsAdmin}");
+            return true;
+        }
+
+        public bool LaunchAsNonAdmin(string path)
+        {
+            Calls.Add($"{path} as non-admin");
+            return true;
+        }
+
+        public bool LaunchFile(string path, Action<int> onExited, string arguments, bool runAsAdmin, bool useShellExecute) => throw new NotSupportedException();
+        public void LaunchUri(Uri uri) => throw new NotSupportedException();
+        public int? ExecuteFile(string path, string args, bool isAsynchronously, bool shouldWaitForExit, bool inheritConsole) => throw new NotSupportedException();
+        public FileExecutionResult ExecuteFile(string path, FileExecutionOptions fileExecutionOptions) => throw new NotSupportedException();
+        public bool CheckIfLaunched(string processName) => false;
+    }
+}

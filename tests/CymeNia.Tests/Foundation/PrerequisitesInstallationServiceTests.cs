@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using CymeNia.Common;
+using CymeNia.Common.Configuration;
+using CymeNia.Common.DownloadManagement;
+using CymeNia.Common.FileSystemUtilities;
+using CymeNia.Common.Hashing;
+using CymeNia.Common.InternetUtilities;
+using CymeNia.Common.RegistryManagement;
+using CymeNia.Common.Serializers;
+using CymeNia.Installation.Configuration;
+using CymeNia.Installation.ThirdParty;
+using CymeNia.Installation.ThirdParty.Installation;
+using CymeNia.Installation.ThirdParty.Installation.Installers;
+using CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfigurationFactories.AmbirIdCardScanner;
+using CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfigurationFactories.DymoLabelPrinter;
+using CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfigurationFactories.Way2CallDialer;
+using CymeNia.Installation.ThirdParty.ThirdPartyInstalledCheck;
+using CymeNia.Installation.ThirdParty.Uninstallation;
+using CymeNia.Tests.Installation;
+using CymeNia.Tests.Support;
+using CymeNia.UniversalInstaller.Foundation.Interfaces;
+using CymeNia.UniversalInstaller.Foundation.PrerequisitesInstallation;
+using CymeNia.UniversalInstaller.Foundation.SupportedApplicationsManagement;
+using CymeNia.UniversalInstaller.Foundation.ThirdPartiesInstallation;
+using ServerStandIn;
+using Xunit;
+
+namespace CymeNia.Tests.Foundation
+{
+    /// <summary>
+    /// The SQL Server Express instances of ConciergeLink, TimeTracker and KeyLink, installed through
+    /// 018 from the stand-in server; only the process start and the MSI API are replaced.
+    /// </summary>
+    public sealed class PrerequisitesInstallationServiceTests : IDisposable
+    {
+        private const string InstanceKey = @"SOFTWARE\Microsoft\Microsoft SQL Server\{0}\MSSQLServer\CurrentVersion";
+
+        private readonly StandInServer _server = TestEnvironment.StartServer();
+        private readonly RegistryEditor _registryEditor;
+        private readonly SetupLauncher _launcher = new SetupLauncher();
+        private readonly FoundationConfiguration _configuration = new FoundationConfiguration();
+        private readonly IPrerequisitesInstallationService _service;
+
+        public PrerequisitesInstallationServiceTests()
+        {
+            TestEnvironment.UseTemporaryRegistry();
+            _registryEditor = new RegistryEditor();
+            ApplicationSettings.Set(typeof(CommonConfigManager), "AppDataDirectory", TestEnvironment.CreateTemporaryFolder());
+            var fileManager = new FileManager();
+            var networkManager = new NetworkManager(new WebSiteAvailabilityChecker(), new IpAddressAvailabilityChecker(), new StandInNetworkManagerSettings(_server.BaseUri));
+            var downloadCache = new AppDataFolderDownloadCache(fileManager, new Sha256HashAlgorithm(), new CommonConfigManager(), new NewtonsoftJsonSerializer());
+            var downloads = new FileDownloadManager(new DownloadOperationFactory(downloadCache, fileManager, new HttpDownloadWebClient(), networkManager), networkManager);
+            var urls = new ThirdPartyInstallerUrlsConfiguration();
+            var msiProducts = new InstalledMsiProducts();
+            var checkers = new ThirdPartyInstalledCheckerFactory(msiProducts, msiProducts, _registryEditor);
+            var dymoTerminator = new ApplicationsDependingDymoTerminator();
+            var installers = new InstallerFactory(urls, new ObsoleteAmbirDriverUninstaller(_launcher, _registryEditor), dymoTerminator,
+                new NetFramework35Installer(downloads, _launcher, _registryEditor), new VisualCppRedistributableInstaller(downloads, _launcher, _registryEditor),
+                downloads, checkers, _launcher, fileManager);
+            var uninstallers = new UninstallerFactory(_launcher, fileManager, checkers, msiProducts, _registryEditor, downloads, urls, dymoTerminator);
+            _service = new PrerequisitesInstallationService(new ThirdPartyInstallationService(installers, uninstallers), _configuration);
+
+            Directory.CreateDirectory(Path.Combine(_server.DataFolder, "files"));
+            File.WriteAllBytes(Path.Combine(_server.DataFolder, "files", "sqlexpress.exe"), new byte[] { 42 });
+            foreach (var suffix in new[] { "X86Url", "X64Url" })
+            {
+                ApplicationSettings.Set(typeof(ThirdPartyInstallerUrlsConfiguration), "SqlServerExpress2014" + suffix, new Uri(_server.BaseUri, "files/sqlexpress.exe").ToString());
+            }
+        }
+
+        public void Dispose()
+        {
+            foreach (var instance in new[] { "CONCIERGELINKSQL", "TIMETRACKERSQL", "KEYLINKSQL" })
+            {
+                _registryEditor.DeleteRegistryKey(string.Format(InstanceKey, instance));
+            }
+
+            _server.Dispose();
+        }
+
+        [Fact]
+        public void EachSelectedApplicationNeedsItsOwnInstanceUnlessInstalled()
+        {
+            _registryEditor.SetRegistryValue(string.Format(InstanceKey, "TIMETRACKERSQL"), "CurrentVersion", "12.0.2000.8");
+
+            Assert.False(_service.CheckIfShouldInstallPrerequisites(Applications(SupportedApplication.Connector, SupportedApplication.TimeTracker), out var none));
+            Assert.Empty(none);
+            Assert.True(_service.CheckIfShouldInstallPrerequisites(
+                Applications(SupportedApplication.KeyLink, SupportedApplication.TimeTracker, SupportedApplication.ConciergeLink, SupportedApplication.KeyLink), out var prerequisites));
+            Assert.Equal(new[] { ThirdParties.ClSqlServerExpress2014, ThirdParties.KlSqlServerExpress2014 }, prerequisites);
+        }
+
+        [Fact]
+        public async Task InstancesAreInstalledOneAfterAnotherInTheConfiguredUiMode()
+        {
+            _launcher.Run = (path, arguments) =>
+            {
+                if (Path.GetFileName(path) != "SETUP.EXE")
+                {
+                    return 0;
+                }
+
+                // The KeyLink instance fails to install.
+                if (arguments.Contains("/INSTANCENAME=KeyLinkSQL"))
+                {
+                    return 1603;
+                }
+
+                _registryEditor.SetRegistryValue(string.Format(InstanceKey, "CONCIERGELINKSQL"), "CurrentVersion", "12.0.2000.8");
+                return 0;
+            };
+            var reports = new System.Collections.Concurrent.ConcurrentQueue<ThirdPartiesInstallationProgress>();
+
+            var result = await _service.InstallPrerequisitesAsync(new[] { ThirdParties.ClSqlServerExpress2014, ThirdParties.KlSqlServerExpress2014 },
+                new ProgressRecorder<ThirdPartiesInstallationProgress>(reports.Enqueue), false);
+
+            Assert.Equal(new[] { (ThirdParties.ClSqlServerExpress2014, ThirdPartiesInstallationStatus.Successful), (ThirdParties.KlSqlServerExpress2014, ThirdPartiesInstallationStatus.Failed) },
+                result.PrerequisiteInstallationInfos.Select(info => (info.Prerequisite, info.InstallationStatus)));
+            var setups = _launcher.Calls.Where(call => call.Contains("SETUP.EXE")).ToList();
+            Assert.Equal(2, setups.Count);
+            Assert.All(setups, setup => Assert.Contains("SETUP.EXE /qs ", setup));
+            // Progress<T> hands the reports over asynchronously; each names the instances finished before.
+            SpinWait.SpinUntil(() => reports.Any(report => report.CurrentlyInstallingThirdParty == ThirdParties.KlSqlServerExpress2014), 5000);
+            Assert.All(reports.Where(report => report.CurrentlyInstallingThirdParty == ThirdParties.KlSqlServerExpress2014),
+                report => Assert.Equal(new[] { ThirdParties.ClSqlServerExpress2014 }, report.InstalledThirdParties));
+            Assert.NotEmpty(reports.Where(report => report.CurrentlyInstallingThirdParty == ThirdParties.KlSqlServerExpress2014));
+
+            _launcher.Calls.Clear();
+            await _service.InstallPrerequisitesAsync(new[] { ThirdParties.KlSqlServerExpress2014 }, new ProgressRecorder<ThirdPartiesInstallationProgress>(p => { }), true);
+            Assert.DoesNotContain("/qs", _launcher.Calls.Single(call => call.Contains("SETUP.EXE")));
+        }
+
+        private static IReadOnlyCollection<IApplicationController> Applications(params SupportedApplication[] applications) =>
+            applications.Select(application => new SelectedApplication(application)).ToList();
+
+        /// <summary>
+        /// An application chosen for installation; the real controller comes with the program's composition.
+        /// </summary>
+        private sealed class SelectedApplication : IApplicationController
+        {
+            public SelectedApplication(SupportedApplication supportedApplication)
+            {
+                SupportedApplication = supportedApplication;
+            }
+
+            public SupportedApplication SupportedApplication { get; }
+            public byte[] Icon => null;
+            public string Name => SupportedApplication.ToString();
+            public string InstallationLogFileName => null;
+            public OperationResult<IApplicationVersionController> GetAvailableVersion() => throw new NotSupportedException();
+            public OperationResult<IApplicationVersionController> GetInstalledVersion() => throw new NotSupportedException();
+            public bool LaunchApplication() => throw new NotSupportedException();
+            public Task<bool> UninstallAsync() => throw new NotSupportedException();
+        }
+    }
+}
