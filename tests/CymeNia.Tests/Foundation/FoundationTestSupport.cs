@@ -17,20 +17,20 @@ namespace CymeNia.Tests.Foundation
         public bool ShouldCheckForAppUpdate { get; set; }
         public bool IsAnalyticsEnabled { get; set; } = true;
         public bool IsConfigUpgradeRequired => false;
-        public string SupportPhoneNumber => null;
-        public string SupportPhoneNumberInternational => null;
-        public string SupportPhoneNumberExtension => null;
-        public Uri TermsUri => null;
-        public Uri PrivacyUri => null;
-        public Uri CymeNiaSiteUri => null;
-        public string CymeNiaSiteName => null;
-        public DateTime SupportWorkTimeStart => default(DateTime);
-        public DateTime SupportWorkTimeEnd => default(DateTime);
-        public string BlcWindowsServiceName => null;
-        public IReadOnlyCollection<SupportedApplication> SupportedApplications => null;
-        public Uri ConciergeLinkLearnMoreUri => null;
-        public Uri ConnectorLearnMoreUri => null;
-        public Uri TimeTrackerLearnMoreUri => null;
+        public string SupportPhoneNumber { get; }
+        public string SupportPhoneNumberInternational { get; }
+        public string SupportPhoneNumberExtension { get; }
+        public Uri TermsUri { get; }
+        public Uri PrivacyUri { get; }
+        public Uri CymeNiaSiteUri { get; }
+        public string CymeNiaSiteName { get; }
+        public DateTime SupportWorkTimeStart { get; }
+        public DateTime SupportWorkTimeEnd { get; }
+        public string BlcWindowsServiceName { get; }
+        public IReadOnlyCollection<SupportedApplication> SupportedApplications { get; }
+        public Uri ConciergeLinkLearnMoreUri { get; }
+        public Uri ConnectorLearnMoreUri { get; }
+        public Uri TimeTrackerLearnMoreUri { get; }
         public InstallationUiMode DefaultSqlServerExpress2014InstallationUiMode { get; set; } = InstallationUiMode.QuietSimple;
         public long DriversAvailableFreeSpaceLimitBytes { get; set; }
         public long WarningLowDiskSpaceLimitBytes { get; set; }

@@ -159,20 +159,15 @@ namespace CymeNia.Tests.Foundation
         }
 
         /// <summary>
-        /// The product API's application ids; the real manager comes with the program's composition.
+        /// Application ids 1 to 4 in the order of SupportedApplication; the real manager comes with
+        /// the program's composition.
         /// </summary>
         private sealed class SupportedApplicationsById : ISupportedApplicationsManager
         {
-            private static readonly Dictionary<int, SupportedApplication> Applications = new Dictionary<int, SupportedApplication>
-            {
-                { 1, SupportedApplication.Connector }, { 2, SupportedApplication.ConciergeLink },
-                { 3, SupportedApplication.TimeTracker }, { 4, SupportedApplication.KeyLink }
-            };
-
-            public IReadOnlyCollection<int> GetSupportedApplicationIds() => Applications.Keys.ToList();
+            public IReadOnlyCollection<int> GetSupportedApplicationIds() => new[] { 1, 2, 3, 4 };
 
             public SupportedApplication? DetectApplicationSupported(Application application) =>
-                Applications.TryGetValue(application.Id, out var supported) ? supported : (SupportedApplication?)null;
+                GetSupportedApplicationIds().Contains(application.Id) ? (SupportedApplication)(application.Id - 1) : (SupportedApplication?)null;
         }
     }
 }

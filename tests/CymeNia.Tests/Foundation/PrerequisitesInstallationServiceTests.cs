@@ -6,16 +6,11 @@ using System.Threading;
 using System.Threading.Tasks;
 using CymeNia.Common;
 using CymeNia.Common.Configuration;
-using CymeNia.Common.DownloadManagement;
 using CymeNia.Common.FileSystemUtilities;
-using CymeNia.Common.Hashing;
-using CymeNia.Common.InternetUtilities;
 using CymeNia.Common.RegistryManagement;
-using CymeNia.Common.Serializers;
 using CymeNia.Installation.Configuration;
 using CymeNia.Installation.ThirdParty;
 using CymeNia.Installation.ThirdParty.Installation;
-using CymeNia.Installation.ThirdParty.Installation.Installers;
 using CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfigurationFactories.AmbirIdCardScanner;
 using CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfigurationFactories.DymoLabelPrinter;
 using CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfigurationFactories.Way2CallDialer;
@@ -52,9 +47,7 @@ namespace CymeNia.Tests.Foundation
             _registryEditor = new RegistryEditor();
             ApplicationSettings.Set(typeof(CommonConfigManager), "AppDataDirectory", TestEnvironment.CreateTemporaryFolder());
             var fileManager = new FileManager();
-            var networkManager = new NetworkManager(new WebSiteAvailabilityChecker(), new IpAddressAvailabilityChecker(), new StandInNetworkManagerSettings(_server.BaseUri));
-            var downloadCache = new AppDataFolderDownloadCache(fileManager, new Sha256HashAlgorithm(), new CommonConfigManager(), new NewtonsoftJsonSerializer());
-            var downloads = new FileDownloadManager(new DownloadOperationFactory(downloadCache, fileManager, new HttpDownloadWebClient(), networkManager), networkManager);
+            var downloads = TestEnvironment.CreateFileDownloadManager(_server);
             var urls = new ThirdPartyInstallerUrlsConfiguration();
             var msiProducts = new InstalledMsiProducts();
             var checkers = new ThirdPartyInstalledCheckerFactory(msiProducts, msiProducts, _registryEditor);
@@ -152,10 +145,10 @@ namespace CymeNia.Tests.Foundation
             public byte[] Icon => null;
             public string Name => SupportedApplication.ToString();
             public string InstallationLogFileName => null;
-            public OperationResult<IApplicationVersionController> GetAvailableVersion() => throw new NotSupportedException();
-            public OperationResult<IApplicationVersionController> GetInstalledVersion() => throw new NotSupportedException();
-            public bool LaunchApplication() => throw new NotSupportedException();
-            public Task<bool> UninstallAsync() => throw new NotSupportedException();
+            public OperationResult<IApplicationVersionController> GetAvailableVersion() => null;
+            public OperationResult<IApplicationVersionController> GetInstalledVersion() => null;
+            public bool LaunchApplication() => false;
+            public Task<bool> UninstallAsync() => null;
         }
     }
 }

@@ -92,9 +92,9 @@ namespace CymeNia.Tests.Foundation
             Assert.Equal("[Report] [Harbour View]", (string)issue["summary"]);
             var files = issue["files"].ToDictionary(file => (string)file["name"], file => Convert.FromBase64String((string)file["content"]));
             Assert.Equal(new[] { "ApplicationEventLog.evtx.zip", "UniversalInstallerLogs.zip", "AdditionalInfo.txt", "ConciergeLinkInstall.log.zip", "SqlServerInstallationLogs.zip" }, files.Keys);
-            Assert.Equal(new[] { "installer started" }, Unzip(files["UniversalInstallerLogs.zip"]).Select(entry => entry.Item2));
-            Assert.Equal(new[] { "ConciergeLink installed" }, Unzip(files["ConciergeLinkInstall.log.zip"]).Select(entry => entry.Item2));
-            var sqlEntries = Unzip(files["SqlServerInstallationLogs.zip"]).Select(entry => entry.Item2).ToList();
+            Assert.Equal(new[] { "installer started" }, Unzip(files["UniversalInstallerLogs.zip"]));
+            Assert.Equal(new[] { "ConciergeLink installed" }, Unzip(files["ConciergeLinkInstall.log.zip"]));
+            var sqlEntries = Unzip(files["SqlServerInstallationLogs.zip"]);
             Assert.Contains("Final result: Passed", sqlEntries);
             Assert.Contains("20240131_142500", sqlEntries);
             Assert.Contains("20240101_090000", sqlEntries);
@@ -113,12 +113,15 @@ namespace CymeNia.Tests.Foundation
 
         private JArray SentIssues() => JArray.Parse(File.ReadAllText(Path.Combine(_server.DataFolder, "MantisBT", "Issues.json")));
 
-        private static (string, string)[] Unzip(byte[] zip)
+        /// <summary>
+        /// The contents of the files of the archive.
+        /// </summary>
+        private static string[] Unzip(byte[] zip)
         {
             using (var archive = new ZipArchive(new MemoryStream(zip)))
             {
                 return archive.Entries.Where(entry => entry.Name.Length > 0 && entry.Name != "[Content_Types].xml")
-                    .Select(entry => (entry.FullName, new StreamReader(entry.Open()).ReadToEnd())).ToArray();
+                    .Select(entry => new StreamReader(entry.Open()).ReadToEnd()).ToArray();
             }
         }
 
