@@ -229,7 +229,7 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels
             // The dialog opens on the first application that allows modification. If there is
             // none, nothing opens, but the request is still cancelled.
             var winrarViewModel = Applications.FirstOrDefault(a => a.AllowToModify);
-            var modifyParameter = new ModifyApplicationParameter(isRemoveApplicationExpected: true);
+            var modifyParameter = new ModifyApplicationParameter(uninstallDriverPageRequested: true);
             winrarViewModel?.ModifyCommand.Execute(modifyParameter);
 
             // The request is withdrawn after acting on it, so returning to this page does not open
@@ -240,7 +240,7 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels
         private void OpenInstallDriversDialog(ThirdParties driverToInstall)
         {
             var winrarViewModel = Applications.FirstOrDefault(a => a.AllowToModify);
-            var modifyParameter = new ModifyApplicationParameter(driverToInstallExpected: driverToInstall);
+            var modifyParameter = new ModifyApplicationParameter(installDriverRequested: driverToInstall);
             winrarViewModel?.ModifyCommand.Execute(modifyParameter);
 
             _driverInstallationRequestService.CancelInstallDriversPageRequest();
@@ -254,13 +254,13 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels
         {
             switch (applicationController.SupportedApplication)
             {
-                case SupportedApplication.OpenVpn:
+                case SupportedApplication.ConciergeLink:
                     return 0;
-                case SupportedApplication.Winrar:
+                case SupportedApplication.Connector:
                     return 1;
-                case SupportedApplication.SupportAssist:
+                case SupportedApplication.TimeTracker:
                     return 2;
-                case SupportedApplication.TeamViewerDriver:
+                case SupportedApplication.KeyLink:
                     return 3;
                 default:
                     throw new ArgumentOutOfRangeException();
@@ -334,7 +334,7 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels
 
                     // Declining a dependency drops the whole selection, not just the application
                     // that needed it.
-                    if (userAnswerResult.Result == ConfirmationResult.DeclineAction)
+                    if (userAnswerResult.Result == ConfirmationResult.Rejected)
                     {
                         ClearSelection();
                         return;

@@ -96,7 +96,7 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.ApplicationModification
         {
             var navigationParameter = new DriversSelectionNavigationParameter(
                 OnDriversToUninstallSelected,
-                DriverSelectionOnCanceled);
+                DriverSelectionOnCanceled, false);
 
             _navigationService.Navigate(UniversalInstallerRegions.ApplicationModificationRegion, UniversalInstallerViews.DriversToUninstallSelectionView, navigationParameter);
         }

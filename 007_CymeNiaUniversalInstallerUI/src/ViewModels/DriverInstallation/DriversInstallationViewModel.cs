@@ -93,7 +93,7 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.DriverInstallation
             CurrentInstallingDriverNumber = 3;
             IsDownloadingDriver = true;
             CurrentDownloadProgressPercentage = 25;
-            CurrentInstallingDriver = new DriverViewModel(ThirdParties.AutoDialer, "Auto Dialer", false);
+            CurrentInstallingDriver = new DriverViewModel(ThirdParties.Way2CallDialer, "Auto Dialer", false);
         }
 
         public DriversInstallationViewModel(IDriverInstallationService driverInstallationService,
@@ -165,10 +165,10 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.DriverInstallation
 
         private void OnDriversInstallationProgressChanged(DriversInstallationProgress driversInstallationProgress)
         {
-            // Pending marks the start of the next driver, so per-driver state is reset here. The
+            // Preparing marks the start of the next driver, so per-driver state is reset here. The
             // number counts finished drivers plus one: 2 installed and 1 failed gives driver 4 of
             // TotalDriversCount.
-            if (driversInstallationProgress.CurrentlyInstallationDriverProgress.State == InstallationState.Pending)
+            if (driversInstallationProgress.CurrentlyInstallationDriverProgress.State == InstallationState.Preparing)
             {
                 CurrentInstallingDriver = _driverViewModelFactory.CreateFrom(driversInstallationProgress.CurrentlyInstallingDriver);
                 CurrentInstallingDriverNumber = driversInstallationProgress.InstalledDrivers.Count
@@ -186,10 +186,10 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.DriverInstallation
 
         private void OnDriverInstallationProgressChanged(InstallationProgress progress)
         {
-            // A Pending driver counts as downloading but is shown as paused until the download
+            // A Preparing driver counts as downloading but is shown as paused until the download
             // reports its own state.
-            IsDownloadPaused = progress.State == InstallationState.Pending;
-            IsDownloadingDriver = progress.State == InstallationState.Pending || progress.State == InstallationState.Downloading;
+            IsDownloadPaused = progress.State == InstallationState.Preparing;
+            IsDownloadingDriver = progress.State == InstallationState.Preparing || progress.State == InstallationState.Downloading;
 
             if (progress.State == InstallationState.Downloading)
             {
@@ -198,10 +198,10 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.DriverInstallation
                 progress.DownloadOperationProgress.DownloadingProgressChanged += DownloadOperationProgressOnDownloadingProgressChanged;
                 progress.DownloadOperationProgress.DownloadingStateChanged += DownloadOperationProgressOnDownloadingStateChanged;
             }
-            else if (progress.State == InstallationState.Validation)
+            else if (progress.State == InstallationState.Installing)
             {
-                // Validation reports no progress, so a fresh token source drives the fake bar for
-                // this driver. Any state other than Downloading or Validation cancels it.
+                // Installing reports no progress, so a fresh token source drives the fake bar for
+                // this driver. Any state other than Downloading or Installing cancels it.
                 _fakeInstallationProgressCancellationTokenSource = new CancellationTokenSource();
                 RunFakeInstallationProgress(_fakeInstallationProgressCancellationTokenSource.Token);
             }
@@ -253,8 +253,8 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.DriverInstallation
 
         private void DownloadOperationProgressOnDownloadingStateChanged(object sender, DownloadingStateChangedEventArgs e)
         {
-            // Only Paused sets the flag. Any other new state clears it.
-            IsDownloadPaused = e.NewState == DownloadingState.Paused;
+            // Only PausedNoNetwork sets the flag. Any other new state clears it.
+            IsDownloadPaused = e.NewState == DownloadingState.PausedNoNetwork;
         }
 
         private void DownloadOperationProgressOnDownloadingProgressChanged(object sender, DownloadingProgressChangedEventArgs e)

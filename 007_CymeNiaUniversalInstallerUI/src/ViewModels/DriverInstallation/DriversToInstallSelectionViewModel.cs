@@ -25,8 +25,8 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.DriverInstallation
         /// </summary>
         private static readonly ThirdParties[] IdCardScanners = new[]
         {
-            ThirdParties.IdScan,
-            ThirdParties.DriveIdScanInfraredPin,
+            ThirdParties.AmbirDs687IdCardScanner,
+            ThirdParties.AmbirDs687ixIdCardScanner,
         };
 
         private readonly IDriverViewModelFactory _driverViewModelFactory;

@@ -25,7 +25,7 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.DriverUninstallation
         /// Drivers of these third parties are merged into a single composite entry on the list
         /// instead of appearing one by one.
         /// </summary>
-        private static readonly ThirdParties[] IdCardScanners = { ThirdParties.ThirdStarFingerPrint, ThirdParties.ThirdStarFingerPrintSimulator };
+        private static readonly ThirdParties[] IdCardScanners = { ThirdParties.AmbirDs687IdCardScanner, ThirdParties.AmbirDs687ixIdCardScanner };
 
         private readonly IDriverViewModelFactory _driverViewModelFactory;
         private readonly IDriverInstallationService _driverInstallationService;

@@ -6,6 +6,7 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.DriverUninstallation
     using System.Linq;
     using System.Windows.Input;
     using CymeNia.Common.Annotations;
+    using CymeNia.Common.Extensions;
     using CymeNia.UniversalInstaller.UI.Navigation;
     using CymeNia.UniversalInstaller.UI.ViewModels.Entities.Drivers;
     using CymeNia.UniversalInstaller.UI.ViewModels.Entities.Factories;

@@ -70,7 +70,7 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.DriverUninstallation
             this.TotalDriversCount = 5;
             this.CurrentUninstallingDriverNumber = 3;
             this.CurrentUninstallProgressPercentage = 69;
-            this.CurrentUninstallingDriver = new DriverViewModel(ThirdParties.AutoDialer, "Auto Dialer", false);
+            this.CurrentUninstallingDriver = new DriverViewModel(ThirdParties.Way2CallDialer, "Auto Dialer", false);
         }
 
         public DriversUninstallationViewModel(
@@ -132,9 +132,9 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.DriverUninstallation
             // The driver number is 1-based: finished plus failed plus one. For example, 2 removed
             // and 1 failed means driver 4 is in progress.
             this.CurrentUninstallingDriverNumber = driversUninstallProgress.UninstalledDrivers.Count + driversUninstallProgress.FailedToUninstallDrivers.Count + 1;
-            // Ready marks the start of a new driver, so the bar and the stuck hint are reset for
+            // Preparing marks the start of a new driver, so the bar and the stuck hint are reset for
             // it.
-            if (driversUninstallProgress.CurrentlyUninstallationDriverProgress.State == UninstallationState.Ready)
+            if (driversUninstallProgress.CurrentlyUninstallationDriverProgress.State == UninstallationState.Preparing)
             {
                 this.CurrentUninstallingDriver = this._driverViewModelFactory.CreateFrom(driversUninstallProgress.CurrentlyUninstallingDriver);
                 this.CurrentUninstallProgressPercentage = 0;

@@ -192,8 +192,8 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.Entities
                     return UniversalInstallerResources.ConnectorDescription;
                 case SupportedApplication.TimeTracker:
                     return UniversalInstallerResources.TimeTrackerDescription;
-                case SupportedApplication.TimeTrackerReader:
-                    // TimeTrackerReader has no description text, and its learn-more URI is null,
+                case SupportedApplication.KeyLink:
+                    // KeyLink has no description text, and its learn-more URI is null,
                     // which disables LearnMoreCommand.
                     return String.Empty;
                 default:
@@ -211,7 +211,7 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.Entities
                     return _universalInstallerFoundationConfiguration.ConnectorLearnMoreUri;
                 case SupportedApplication.TimeTracker:
                     return _universalInstallerFoundationConfiguration.TimeTrackerLearnMoreUri;
-                case SupportedApplication.TimeTrackerReader:
+                case SupportedApplication.KeyLink:
                     return null;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(applicationType));

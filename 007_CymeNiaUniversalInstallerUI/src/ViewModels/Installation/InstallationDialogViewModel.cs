@@ -128,9 +128,9 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.Installation
 
         private bool CheckIfShouldSuggestInstallDrivers()
         {
-            // Drivers are suggested only when a Digitenant app is in the set and at least one
+            // Drivers are suggested only when a Connector app is in the set and at least one
             // supported driver is not yet installed; both conditions are re-checked on each call.
-            return _appsToInstall.Any(a=> a.SupportedApplication == Foundation.SupportedApplicationsManagement.SupportedApplication.Digitenant)
+            return _appsToInstall.Any(a=> a.SupportedApplication == Foundation.SupportedApplicationsManagement.SupportedApplication.Connector)
                    && _driverInstallationService.SupportedDrivers.Any(d => !_driverInstallationService.CheckIfDriverInstalled(d));
         }
         

@@ -7,8 +7,7 @@ using System;
 namespace CymeNia.UniversalInstaller.UI.ViewModels.Entities.Factories
 {
     /// <summary>
-    /// Builds driver view models for single third-party devices; group values are rejected by
-    /// GetDisplayName.
+    /// Builds driver view models for single third-party devices.
     /// </summary>
     [UsedImplicitly]
     public class DriverViewModelFactory : IDriverViewModelFactory
@@ -28,12 +27,12 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.Entities.Factories
 
             switch (thirdParty)
             {
-                case ThirdParties.AmbirDs687:
+                case ThirdParties.AmbirDs687IdCardScanner:
                     // Both scanner models get a device image shown in a tooltip; all other devices
                     // use the plain view model.
                     return new DriverWithToolTipViewModel(thirdParty, displayName, "pack://application:,,,/CymeNia.Resources;component/Images/DS687IdCardScanner_184x96.png", isInstalled);
 
-                case ThirdParties.AmbirDs687ix:
+                case ThirdParties.AmbirDs687ixIdCardScanner:
                     return new DriverWithToolTipViewModel(thirdParty, displayName, "pack://application:,,,/CymeNia.Resources;component/Images/DS687ixIdCardScanner_184x79.png", isInstalled);
 
                 default:
@@ -45,35 +44,29 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.Entities.Factories
         {
             switch (thirdParty)
             {
-                case ThirdParties.AmbirDs687:
+                case ThirdParties.AmbirDs687IdCardScanner:
                     return UniversalInstallerResources.AmbirDs687ModelName;
 
-                case ThirdParties.AmbirDs687ix:
+                case ThirdParties.AmbirDs687ixIdCardScanner:
                     return UniversalInstallerResources.AmbirDs687ixModelName;
 
-                case ThirdParties.FingerprintReader:
+                case ThirdParties.DigitalPersonaFingerprint:
                     return UniversalInstallerResources.FingerprintReader;
 
-                case ThirdParties.LabelPrinter:
+                case ThirdParties.DymoLabelPrinter:
                     return UniversalInstallerResources.LabelPrinter;
 
-                case ThirdParties.ReceiptPrinter:
+                case ThirdParties.EpsonReceiptPrinter:
                     return UniversalInstallerResources.ReceiptPrinter;
 
-                case ThirdParties.BarcodeScanner:
+                case ThirdParties.MotorolaCoreScanner:
                     return UniversalInstallerResources.BarcodeScanner;
 
                 case ThirdParties.SignaturePad:
                     return UniversalInstallerResources.SignaturePad;
 
-                case ThirdParties.AutoDialer:
+                case ThirdParties.Way2CallDialer:
                     return UniversalInstallerResources.AutoDialer;
-
-                // IdCardScanner and All have no single driver, so creating a view model for them
-                // is an invalid operation rather than an unknown value.
-                case ThirdParties.IdCardScanner:
-                case ThirdParties.All:
-                    throw new InvalidOperationException();
 
                 default:
                     throw new ArgumentOutOfRangeException(nameof(thirdParty), thirdParty, null);
