@@ -6,6 +6,7 @@ namespace CymeNia.UniversalInstaller.UI
     /// </summary>
     public static class UniversalInstallerViews
     {
+        public const string ApplicationsSelectionView = nameof(ApplicationsSelectionView);
         public const string SettingsView = nameof(SettingsView);
         public const string InstallationDialogView = nameof(InstallationDialogView);
         public const string ConsentView = nameof(ConsentView);
