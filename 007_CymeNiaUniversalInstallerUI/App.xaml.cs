@@ -1,10 +1,12 @@
 using System.Windows;
 using CymeNia.Common.SingleApplication;
+using CymeNia.UniversalInstaller.Foundation.Interfaces;
 using CymeNia.UniversalInstaller.Resources;
 using CymeNia.UniversalInstaller.UI.Views;
 using CymeNia.Wpf;
 using CymeNia.Wpf.Prism;
 using Prism.Regions;
+using Unity;
 
 namespace CymeNia.UniversalInstaller.UI
 {
@@ -38,7 +40,7 @@ namespace CymeNia.UniversalInstaller.UI
             await compositionRoot.StartAsync();
             if (isSecondStart)
             {
-                compositionRoot.HandNewRequest(e.Args);
+                compositionRoot.Container.Resolve<IDriverInstallationRequestService>().OnNewRequestReceived(e.Args);
             }
 
             var mainWindow = new OverlayableWindow
