@@ -9,7 +9,6 @@ using CymeNia.Common.DiskSpaceManagement;
 using CymeNia.Common.FileSystemUtilities;
 using CymeNia.Common.RegistryManagement;
 using CymeNia.Common.Serializers;
-using CymeNia.Common.SystemUtilities;
 using ConnectorMonitoringStorage = CymeNia.Connector.Monitoring.ConnectorMonitoring.ConnectorMonitoringStorage;
 using CymeNia.Installation.Configuration;
 using CymeNia.Installation.ThirdParty;
@@ -43,8 +42,8 @@ namespace CymeNia.Tests.Foundation.Services
     /// <summary>
     /// The Foundation services joined from the real classes of every part, as the program's
     /// composition root joins them, against the server stand-in and Mono's registry. Only the
-    /// process start (msiexec and the vendor setups), the Windows Installer API and the system
-    /// folders Mono lacks are replaced.
+    /// process start (msiexec and the vendor setups), the Windows Installer API and the Windows
+    /// folders are replaced.
     /// </summary>
     internal sealed class FoundationServices : IDisposable
     {
@@ -58,7 +57,7 @@ namespace CymeNia.Tests.Foundation.Services
         public readonly RegistryEditor RegistryEditor = new RegistryEditor();
         public readonly SetupLauncher Launcher = new SetupLauncher();
         public readonly InstalledMsiProducts MsiProducts = new InstalledMsiProducts();
-        public readonly string LocalAppData = TestEnvironment.CreateTemporaryFolder();
+        public readonly string LocalAppData;
         public readonly NewtonsoftJsonSerializer JsonSerializer = new NewtonsoftJsonSerializer();
         public readonly CymeNiaSharedCredentialsStorage Storage;
         public readonly ConnectorMonitoringStorage MonitoringStorage;
@@ -79,7 +78,8 @@ namespace CymeNia.Tests.Foundation.Services
             }
 
             var fileManager = new FileManager();
-            var environment = new InstallerMachine(RegistryEditor, LocalAppData);
+            var environment = new TemporaryWindowsFolders(TestEnvironment.CreateTemporaryFolder());
+            LocalAppData = environment.ApplicationDataLocalDirectory;
             var configuration = new UniversalInstallerFoundationConfiguration();
             var supportedApplications = new SupportedApplicationsManager(configuration);
             var diskSpace = new AppInstallationDiskSpaceManager(new DiskSpaceManager(), environment, configuration);
@@ -184,21 +184,5 @@ namespace CymeNia.Tests.Foundation.Services
             return $@"{{""Id"": {id}, ""ApplicationId"": {applicationId}, ""ReleaseDateYMD"": ""{releaseDate}"", ""Major"": ""{parts[0]}"", ""Minor"": ""{parts[1]}"",
                 ""BuildNumber"": ""{parts[2]}"", ""Revision"": ""{parts[3]}"", ""InstallUrl"": ""{Server.BaseUri}files/{file}""}}";
         }
-    }
-
-    /// <summary>
-    /// The machine as Windows gives it: Mono has no system folder, and the local application data
-    /// folder (where the installation logs go) is a temporary one.
-    /// </summary>
-    internal sealed class InstallerMachine : EnvironmentInfoService, IEnvironmentInfoService
-    {
-        public InstallerMachine(IRegistryEditor registryEditor, string localAppData) : base(registryEditor)
-        {
-            ApplicationDataLocalDirectory = localAppData;
-        }
-
-        public new string SystemDirectory => Path.GetTempPath();
-
-        public new string ApplicationDataLocalDirectory { get; }
     }
 }
