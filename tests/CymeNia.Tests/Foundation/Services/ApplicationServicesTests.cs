@@ -10,9 +10,9 @@ using CymeNia.Tests.Installation;
 using CymeNia.UniversalInstaller.Foundation.ApplicationInstallation;
 using CymeNia.UniversalInstaller.Foundation.Interfaces;
 using CymeNia.UniversalInstaller.Foundation.SupportedApplicationsManagement;
+using CymeNia.Connector.Monitoring.ConnectorMonitoring;
 using Xunit;
 using MonitoredService = CymeNia.Connector.Monitoring.ConnectorMonitoring.ApplicationService;
-using CymeNia.Connector.Monitoring.ConnectorMonitoring;
 
 namespace CymeNia.Tests.Foundation.Services
 {
@@ -72,7 +72,7 @@ namespace CymeNia.Tests.Foundation.Services
             var connector = applications.First();
             var dependency = applications.Last().GetAvailableVersion().Result.Dependencies.Single();
 
-            // The registry's shorter version number is the listed one.
+            // An installed version the API lists comes with its release date.
             _services.MarkConnectorInstalled("2.2.0.1");
             Assert.Equal(new DateTime(2024, 6, 1), connector.GetInstalledVersion().Result.ReleaseDate);
             Assert.False(dependency.CheckIfShouldBeInstalled());
