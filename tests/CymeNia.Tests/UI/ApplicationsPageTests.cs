@@ -55,7 +55,7 @@ namespace CymeNia.Tests.UI
         [Fact]
         public async Task FailedLoadShowsTheErrorAndIsRetriedOnTheNextVisit()
         {
-            var page = _services.CreateApplicationsPage();
+            var page = _services.Resolve<ApplicationsSelectionViewModel>();
 
             // Not signed in: the product API refuses.
             page.OnNavigatedTo(new NavigationContext(null));
@@ -121,7 +121,7 @@ namespace CymeNia.Tests.UI
         private async Task<ApplicationsSelectionViewModel> OpenPageAsync()
         {
             await _services.SignInAsync();
-            var page = _services.CreateApplicationsPage();
+            var page = _services.Resolve<ApplicationsSelectionViewModel>();
             page.OnNavigatedTo(new NavigationContext(null));
             await UiServices.WaitUntil(() => page.Applications.Any());
             return page;

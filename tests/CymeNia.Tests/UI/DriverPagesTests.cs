@@ -26,7 +26,7 @@ namespace CymeNia.Tests.UI
         public void InstallPageListsTheSupportedDriversWithTheirStateAndHandsOnTheSelection()
         {
             InstallAmbirDs687AndFingerprintReader();
-            var page = new DriversToInstallSelectionViewModel(_services.DriverViewModels, _services.Drivers);
+            var page = _services.Resolve<DriversToInstallSelectionViewModel>();
 
             // The request preselects the dialer.
             Navigate(page, new DriversSelectionNavigationParameter(drivers => _selected = drivers, null, false, ThirdParties.Way2CallDialer));
@@ -62,7 +62,7 @@ namespace CymeNia.Tests.UI
         [Fact]
         public void UninstallPageListsTheInstalledDriversOnly()
         {
-            var page = new DriversToUninstallSelectionViewModel(_services.DriverViewModels, _services.Drivers);
+            var page = _services.Resolve<DriversToUninstallSelectionViewModel>();
             var parameter = new DriversSelectionNavigationParameter(drivers => _selected = drivers, null, false);
 
             Navigate(page, parameter);

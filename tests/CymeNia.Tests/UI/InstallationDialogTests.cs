@@ -29,11 +29,11 @@ namespace CymeNia.Tests.UI
         public InstallationDialogTests()
         {
             _services.OfferApplications();
-            _driversPage = new DriversToInstallSelectionViewModel(_services.DriverViewModels, _services.Drivers);
-            _consentPage = new ConsentViewModel(_services.Launcher, _services.Configuration);
+            _driversPage = _services.Resolve<DriversToInstallSelectionViewModel>();
+            _consentPage = _services.Resolve<ConsentViewModel>();
             _services.Navigation.Pages[UniversalInstallerViews.DriversToInstallSelectionView] = _driversPage;
             _services.Navigation.Pages[UniversalInstallerViews.ConsentView] = _consentPage;
-            _dialog = new InstallationDialogViewModel(_services.Navigation, _services.Drivers);
+            _dialog = _services.Resolve<InstallationDialogViewModel>();
         }
 
         public void Dispose() => _services.Dispose();
@@ -121,7 +121,7 @@ namespace CymeNia.Tests.UI
         private async Task<IReadOnlyCollection<IApplicationController>> LoadAsync(params string[] names)
         {
             await _services.SignInAsync();
-            var loaded = (await _services.Applications.GetApplicationsAsync()).Result;
+            var loaded = (await _services.Resolve<IApplicationService>().GetApplicationsAsync()).Result;
             return names.Select(name => loaded.Single(a => a.Name == name)).ToList();
         }
 

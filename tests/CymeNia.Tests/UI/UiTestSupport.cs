@@ -2,114 +2,74 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using CymeNia.CAUS.ServiceProxies.Configuration;
+using CymeNia.CAUS.ServiceProxies;
 using CymeNia.CAUS.ServiceProxies.CymeNiaApiService;
 using CymeNia.Common;
 using CymeNia.Common.Configuration;
-using CymeNia.Common.DiskSpaceManagement;
-using CymeNia.Common.FileSystemUtilities;
 using CymeNia.Common.InternetUtilities;
 using CymeNia.Common.RegistryManagement;
-using CymeNia.Common.Serializers;
 using CymeNia.Common.SystemUtilities;
-using ConnectorMonitoringStorage = CymeNia.Connector.Monitoring.ConnectorMonitoring.ConnectorMonitoringStorage;
 using CymeNia.Installation.ThirdParty;
-using CymeNia.Installation.Configuration;
-using CymeNia.Installation.ThirdParty.Installation;
-using CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfigurationFactories.AmbirIdCardScanner;
-using CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfigurationFactories.DymoLabelPrinter;
-using CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfigurationFactories.Way2CallDialer;
-using CymeNia.Installation.ThirdParty.ThirdPartyInstalledCheck;
-using CymeNia.Installation.ThirdParty.Uninstallation;
 using CymeNia.Tests.Api;
 using CymeNia.Tests.Foundation;
 using CymeNia.Tests.Installation;
 using CymeNia.Tests.Support;
-using CymeNia.UniversalInstaller.Foundation.ApplicationIcons;
-using CymeNia.UniversalInstaller.Foundation.ApplicationInstallation;
-using CymeNia.UniversalInstaller.Foundation.ApplicationInstallation.Checkers;
-using CymeNia.UniversalInstaller.Foundation.ApplicationInstallation.UninstallActions;
-using CymeNia.UniversalInstaller.Foundation.ApplicationLaunching;
-using CymeNia.UniversalInstaller.Foundation.Applications;
-using CymeNia.UniversalInstaller.Foundation.DiskSpaceManagement;
-using CymeNia.UniversalInstaller.Foundation.DriverInstallation;
 using CymeNia.UniversalInstaller.Foundation.Interfaces;
-using CymeNia.UniversalInstaller.Foundation.PrerequisitesInstallation;
-using CymeNia.UniversalInstaller.Foundation.SupportedApplicationsManagement;
-using CymeNia.UniversalInstaller.Foundation.UniversalInstallerSettings;
 using CymeNia.UniversalInstaller.Resources;
+using CymeNia.UniversalInstaller.UI;
 using CymeNia.UniversalInstaller.UI.InteractionTracking;
-using CymeNia.UniversalInstaller.UI.ViewModels;
 using CymeNia.UniversalInstaller.UI.ViewModels.Entities.Drivers;
 using CymeNia.UniversalInstaller.UI.ViewModels.Entities.Factories;
 using CymeNia.Wpf.Dialogs;
 using CymeNia.Wpf.Infrastructure;
 using Prism.Regions;
 using ServerStandIn;
+using Unity;
 
 namespace CymeNia.Tests.UI
 {
     /// <summary>
-    /// The services of the program's pages joined as the program joins them, over the stand-in
-    /// server and Mono's registry. Replaced: process starts and the MSI API (Windows), and what
-    /// needs a window: dialogs, regions, the UI thread.
+    /// The program's container (its composition root) over the stand-in server and Mono's
+    /// registry. Replaced: process starts, the MSI API and the Windows folders, the public sites of
+    /// the network check, and what needs WPF: dialogs, regions, the UI thread, the driver images.
     /// </summary>
     internal sealed class UiServices : IDisposable
     {
         public readonly StandInServer Server = ApiServer.Start();
-        public readonly RegistryEditor Registry;
         public readonly SetupLauncher Launcher = new SetupLauncher();
         public readonly InstalledMsiProducts MsiProducts = new InstalledMsiProducts();
-        public readonly UniversalInstallerFoundationConfiguration Configuration = new UniversalInstallerFoundationConfiguration();
-        public readonly ThirdPartyInstallationService ThirdParties;
-        public readonly DriverInstallationService Drivers;
-        public readonly ApplicationService Applications;
         public readonly Navigation Navigation = new Navigation();
         public readonly Dialogs Dialogs = new Dialogs();
         public readonly List<string> Tracked = new List<string>();
-        private readonly CymeNiaApiService _api = new CymeNiaApiService(new CymeNiaApiServiceConfiguration(), new NewtonsoftJsonSerializer());
+        public readonly IUnityContainer Container;
 
         public UiServices()
         {
             TestEnvironment.UseTemporaryRegistry();
-            Registry = new RegistryEditor();
             ApplicationSettings.Set(typeof(CommonConfigManager), "AppDataDirectory", TestEnvironment.CreateTemporaryFolder());
-            var fileManager = new FileManager();
-            var downloads = TestEnvironment.CreateFileDownloadManager(Server);
-            var folders = new TemporaryWindowsFolders(TestEnvironment.CreateTemporaryFolder());
-            var urls = new ThirdPartyInstallerUrlsConfiguration();
-            var checkers = new ThirdPartyInstalledCheckerFactory(MsiProducts, MsiProducts, Registry);
-            var dymoTerminator = new ApplicationsDependingDymoTerminator();
-            var installers = new InstallerFactory(urls, new ObsoleteAmbirDriverUninstaller(Launcher, Registry), dymoTerminator,
-                new NetFramework35Installer(downloads, Launcher, Registry), new VisualCppRedistributableInstaller(downloads, Launcher, Registry),
-                downloads, checkers, Launcher, fileManager);
-            var uninstallers = new UninstallerFactory(Launcher, fileManager, checkers, MsiProducts, Registry, downloads, urls, dymoTerminator);
-            ThirdParties = new ThirdPartyInstallationService(installers, uninstallers);
-
-            var diskSpace = new AppInstallationDiskSpaceManager(new DiskSpaceManager(), folders, Configuration);
-            Drivers = new DriverInstallationService(ThirdParties, diskSpace);
-            var supportedApplications = new SupportedApplicationsManager(Configuration);
-            var connectorMonitoring = new ConnectorMonitoringStorage(Registry, new EnvironmentInfoService(Registry), new NewtonsoftJsonSerializer());
-            var installation = new ApplicationInstallationService(new PrerequisitesInstallationService(ThirdParties, Configuration), diskSpace, downloads,
-                Launcher, folders, MsiProducts, new AppUninstallCommandFactory(connectorMonitoring),
-                new IApplicationInstalledChecker[]
-                {
-                    new ConnectorInstalledChecker(fileManager, Registry), new ConciergeLinkInstalledChecker(fileManager, Registry),
-                    new TimeTrackerInstalledChecker(fileManager, Registry), new KeyLinkInstalledChecker(fileManager, Registry)
-                });
-            Applications = new ApplicationService(_api, supportedApplications,
-                new ApplicationIconProvider(new UniversalInstallerResourcesManager(), supportedApplications),
-                new ApplicationLauncherFactory(Launcher, Registry, fileManager), installation);
-
+            ApiServer.WriteData(Server, "files/ping", "pong");
             // The product API's ids of the applications, as App.config gives them.
             foreach (var (name, id) in new[] { ("ConnectorId", 1), ("ConciergeLinkId", 2), ("TimeTrackerId", 3), ("KeyLinkId", 4) })
             {
                 ApplicationSettings.Set(typeof(CymeNiaApiService), name, id);
             }
 
+            Container = new CompositionRoot().Container;
+            // No CymeNia application installed, whatever other tests left in the machine hive.
+            Resolve<IRegistryEditor>().DeleteRegistryKey(@"SOFTWARE\CymeNia", RegistryHive.LocalMachine);
+            Container.RegisterInstance<ILauncher>(Launcher);
+            Container.RegisterInstance<IProductCodeInfoViewer>(MsiProducts);
+            Container.RegisterInstance<IUpgradeCodeInfoViewer>(MsiProducts);
+            Container.RegisterInstance<IEnvironmentInfoService>(new TemporaryWindowsFolders(TestEnvironment.CreateTemporaryFolder()));
+            Container.RegisterInstance<INetworkManagerSettings>(new LoopbackNetworkManagerSettings(new Uri(Server.BaseUri, "files/ping")));
+            Container.RegisterInstance<IDialogService>(Dialogs);
+            Container.RegisterInstance<INavigationService>(Navigation);
+            Container.RegisterInstance<IApplicationDispatcher>(new UiThread());
+            Container.RegisterInstance<IDriverViewModelFactory>(new DriverViewModelsWithoutImages(Container.Resolve<IThirdPartyInstallationService>()));
             TrackerContext.Current = new UserInteractionTracker(new TrackedAnalytics(Tracked));
-            ApiServer.WriteData(Server, "files/ping", "pong");
         }
+
+        public T Resolve<T>() => Container.Resolve<T>();
 
         /// <summary>
         /// The product API offers ConciergeLink, Connector (whose version needs TimeTracker 2.0),
@@ -134,14 +94,7 @@ namespace CymeNia.Tests.UI
                 {""ApplicationVersionId"": 11, ""DependsOnApplicationId"": 3, ""MinDependsOnVersionId"": 31, ""MaxDependsOnVersionId"": 31}]");
         }
 
-        public Task SignInAsync() => _api.AuthenticateAsync(ApiServer.Username, ApiServer.Password);
-
-        public ApplicationsSelectionViewModel CreateApplicationsPage() =>
-            new ApplicationsSelectionViewModel(Applications, Dialogs, new UiThread(), Navigation,
-                new NetworkManager(new WebSiteAvailabilityChecker(), new IpAddressAvailabilityChecker(), new LoopbackNetworkManagerSettings(new Uri(Server.BaseUri, "files/ping"))),
-                Configuration, Launcher, new InstallationRequestService());
-
-        public IDriverViewModelFactory DriverViewModels => new DriverViewModelsWithoutImages(ThirdParties);
+        public Task SignInAsync() => Resolve<ICymeNiaApiService>().AuthenticateAsync(ApiServer.Username, ApiServer.Password);
 
         public void Dispose() => Server.Dispose();
 
