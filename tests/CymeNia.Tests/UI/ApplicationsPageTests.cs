@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using CymeNia.UniversalInstaller.Foundation.Interfaces;
@@ -116,6 +117,26 @@ namespace CymeNia.Tests.UI
             await UiServices.WaitUntil(() => _services.Dialogs.Shown.Count == 2 && page.MarkedAppsCount == 0 && !page.IsLoadingApplications);
 
             Assert.Equal(UniversalInstallerViews.InstallationDialogView, _services.Dialogs.Shown[1].Name);
+        }
+
+        [Fact]
+        public async Task WithoutInternetTheUserRetriesOrCancelsAndTheSelectionStays()
+        {
+            var page = await OpenPageAsync();
+            var conciergeLink = page.Applications.Single(a => a.Name == "ConciergeLink");
+            conciergeLink.IsMarkedToInstall = true;
+            File.Delete(Path.Combine(_services.Server.DataFolder, "files", "ping"));
+            _services.Dialogs.Answers.Enqueue(NetworkErrorDialogResult.Retry);
+            _services.Dialogs.Answers.Enqueue(NetworkErrorDialogResult.Cancel);
+
+            page.InstallCommand.Execute(null);
+            await UiServices.WaitUntil(() => _services.Dialogs.Answers.Count == 0);
+
+            Assert.Equal(new[] { UniversalInstallerViews.NetworkErrorDialogView, UniversalInstallerViews.NetworkErrorDialogView }, _services.Dialogs.Shown.Select(d => d.Name));
+            var error = (NetworkErrorDialogParameter)_services.Dialogs.Shown[0].Parameter;
+            Assert.Equal(UniversalInstallerResources.InternetConnectionUnavailable, error.ErrorDescription);
+            Assert.True(conciergeLink.IsMarkedToInstall);
+            Assert.Equal(1, page.MarkedAppsCount);
         }
 
         private async Task<ApplicationsSelectionViewModel> OpenPageAsync()
