@@ -1,14 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
 using System.Threading;
-using CymeNia.Common.Configuration;
-using CymeNia.Common.DownloadManagement;
 using CymeNia.Common.FileSystemUtilities;
-using CymeNia.Common.Hashing;
-using CymeNia.Common.InternetUtilities;
-using CymeNia.Common.Serializers;
 using CymeNia.Common.SystemUtilities;
 using CymeNia.Deployment.AdvancedInstaller.Configuration;
 using CymeNia.Deployment.AdvancedInstaller.Updater;
@@ -21,7 +15,7 @@ namespace CymeNia.Tests.Deployment
     /// An installed application's folder with the updater stand-in (updater.exe, updater.ini) and
     /// the server stand-in that holds the update configuration and installers.
     /// </summary>
-    public sealed class UpdaterDeployment : IAdvancedInstallerUpdaterConfiguration, INetworkManagerSettings, IDisposable
+    public sealed class UpdaterDeployment : IAdvancedInstallerUpdaterConfiguration, IDisposable
     {
         public static readonly string OutputFolder = AppDomain.CurrentDomain.BaseDirectory;
 
@@ -53,10 +47,6 @@ namespace CymeNia.Tests.Deployment
 
         public string UpdateInfoPath => Path.Combine(Folder, "updates.txt");
 
-        public IReadOnlyCollection<Uri> AvailabilityCheckSites => new[] { Server.BaseUri };
-
-        public IReadOnlyCollection<IPAddress> AvailabilityCheckIpAddresses => new IPAddress[0];
-
         public void PublishFile(string name, string content) => File.WriteAllText(Path.Combine(Server.DataFolder, "files", name), content);
 
         public Uri PublishInstaller(string name)
@@ -69,10 +59,7 @@ namespace CymeNia.Tests.Deployment
         public AdvancedInstallerUpdater CreateUpdater()
         {
             var fileManager = new FileManager();
-            var networkManager = new NetworkManager(new WebSiteAvailabilityChecker(), new IpAddressAvailabilityChecker(), this);
-            var downloadCache = new AppDataFolderDownloadCache(fileManager, new Sha256HashAlgorithm(), new CommonConfigManager(), new NewtonsoftJsonSerializer());
-            var downloadManager = new FileDownloadManager(
-                new DownloadOperationFactory(downloadCache, fileManager, new HttpDownloadWebClient(), networkManager), networkManager);
+            var downloadManager = TestEnvironment.CreateFileDownloadManager(Server);
             return new AdvancedInstallerUpdater(this, new IniFileReader(), fileManager, downloadManager, new Launcher());
         }
 

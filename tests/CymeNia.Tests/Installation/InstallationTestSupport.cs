@@ -45,21 +45,6 @@ namespace CymeNia.Tests.Installation
     }
 
     /// <summary>
-    /// The network check asks the stand-in server instead of public sites.
-    /// </summary>
-    internal sealed class StandInNetworkManagerSettings : INetworkManagerSettings
-    {
-        public StandInNetworkManagerSettings(Uri site)
-        {
-            AvailabilityCheckSites = new[] { site };
-        }
-
-        public IReadOnlyCollection<Uri> AvailabilityCheckSites { get; }
-
-        public IReadOnlyCollection<IPAddress> AvailabilityCheckIpAddresses { get; } = new IPAddress[0];
-    }
-
-    /// <summary>
     /// Replaces the Windows Installer API behind the Common viewers with a list of installed
     /// products.
     /// </summary>

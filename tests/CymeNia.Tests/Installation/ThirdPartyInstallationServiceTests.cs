@@ -5,12 +5,8 @@ using System.Linq;
 using System.Text;
 using CymeNia.Common.Archiving;
 using CymeNia.Common.Configuration;
-using CymeNia.Common.DownloadManagement;
 using CymeNia.Common.FileSystemUtilities;
-using CymeNia.Common.Hashing;
-using CymeNia.Common.InternetUtilities;
 using CymeNia.Common.RegistryManagement;
-using CymeNia.Common.Serializers;
 using CymeNia.Installation.Configuration;
 using CymeNia.Installation.ThirdParty;
 using CymeNia.Installation.ThirdParty.Installation;
@@ -47,11 +43,7 @@ namespace CymeNia.Tests.Installation
 
             // Joined as the program joins them; only the process start and the MSI API are replaced.
             var fileManager = new FileManager();
-            var networkManager = new NetworkManager(new WebSiteAvailabilityChecker(), new IpAddressAvailabilityChecker(),
-                                                    new StandInNetworkManagerSettings(_server.BaseUri));
-            var downloadCache = new AppDataFolderDownloadCache(fileManager, new Sha256HashAlgorithm(), new CommonConfigManager(), new NewtonsoftJsonSerializer());
-            var fileDownloadManager = new FileDownloadManager(
-                new DownloadOperationFactory(downloadCache, fileManager, new HttpDownloadWebClient(), networkManager), networkManager);
+            var fileDownloadManager = TestEnvironment.CreateFileDownloadManager(_server);
             var urls = new ThirdPartyInstallerUrlsConfiguration();
             var checkerFactory = new ThirdPartyInstalledCheckerFactory(_msiProducts, _msiProducts, _registryEditor);
             var dymoTerminator = new ApplicationsDependingDymoTerminator();

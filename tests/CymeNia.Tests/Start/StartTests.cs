@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using CymeNia.CAUS.ServiceProxies.Configuration;
 using CymeNia.CAUS.ServiceProxies.CymeNiaApiService;
 using CymeNia.Common;
+using CymeNia.Common.InternetUtilities;
 using CymeNia.Common.RegistryManagement;
 using CymeNia.Common.Serializers;
 using CymeNia.SharedCredentials;
@@ -60,7 +61,7 @@ namespace CymeNia.Tests.Start
                 sharedCredentials.StoreApiRefreshToken(signIn.RefreshToken);
                 sharedCredentials.StoreDeviceId(device.Value);
 
-                var page = await StartAndOpenFirstPageAsync();
+                var page = await StartAndOpenFirstPageAsync(server);
 
                 Assert.IsType<UserInteractionTracker>(TrackerContext.Current);
                 Assert.Contains("grant_type=refresh_token", server.ReceivedOn("/connect/token").Last().BodyText);
@@ -80,7 +81,7 @@ namespace CymeNia.Tests.Start
         {
             using (var server = StartServerWithApplications())
             {
-                var page = await StartAndOpenFirstPageAsync();
+                var page = await StartAndOpenFirstPageAsync(server);
 
                 // The product API refuses the calls without a session.
                 Assert.True(page.ShouldShowError);
@@ -110,10 +111,11 @@ namespace CymeNia.Tests.Start
         /// over a region manager without windows. The page is navigated to as the shell's first
         /// page and awaited until its load ends.
         /// </summary>
-        private static async Task<ApplicationsSelectionViewModel> StartAndOpenFirstPageAsync()
+        private static async Task<ApplicationsSelectionViewModel> StartAndOpenFirstPageAsync(StandInServer server)
         {
             var compositionRoot = new CompositionRoot();
             var container = compositionRoot.Container;
+            container.RegisterInstance<INetworkManagerSettings>(new LoopbackNetworkManagerSettings(server.BaseUri));
             container.RegisterInstance<IApplicationDispatcher>(new InlineDispatcher());
             container.RegisterInstance<IDialogService>(new NoDialogService());
             container.RegisterInstance<INavigationService>(new NavigationService(
