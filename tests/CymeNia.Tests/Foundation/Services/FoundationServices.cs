@@ -5,45 +5,31 @@ using CymeNia.CAUS.ServiceProxies.Configuration;
 using CymeNia.CAUS.ServiceProxies.CymeNiaApiService;
 using CymeNia.CAUS.ServiceProxies.CymeNiaApiService.DataContracts.Applications;
 using CymeNia.Common.Configuration;
-using CymeNia.Common.DiskSpaceManagement;
-using CymeNia.Common.FileSystemUtilities;
+using CymeNia.Common.InternetUtilities;
 using CymeNia.Common.RegistryManagement;
 using CymeNia.Common.Serializers;
-using ConnectorMonitoringStorage = CymeNia.Connector.Monitoring.ConnectorMonitoring.ConnectorMonitoringStorage;
-using CymeNia.Installation.Configuration;
-using CymeNia.Installation.ThirdParty;
-using CymeNia.Installation.ThirdParty.Installation;
-using CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfigurationFactories.AmbirIdCardScanner;
-using CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfigurationFactories.DymoLabelPrinter;
-using CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfigurationFactories.Way2CallDialer;
-using CymeNia.Installation.ThirdParty.ThirdPartyInstalledCheck;
-using CymeNia.Installation.ThirdParty.Uninstallation;
+using CymeNia.Common.SystemUtilities;
+using CymeNia.Connector.Monitoring.Interfaces;
 using CymeNia.SharedCredentials;
 using CymeNia.Tests.Api;
 using CymeNia.Tests.Installation;
 using CymeNia.Tests.Support;
-using CymeNia.UniversalInstaller.Foundation.ApplicationIcons;
 using CymeNia.UniversalInstaller.Foundation.ApplicationInstallation;
-using CymeNia.UniversalInstaller.Foundation.ApplicationInstallation.Checkers;
-using CymeNia.UniversalInstaller.Foundation.ApplicationInstallation.UninstallActions;
-using CymeNia.UniversalInstaller.Foundation.ApplicationLaunching;
 using CymeNia.UniversalInstaller.Foundation.Applications;
-using CymeNia.UniversalInstaller.Foundation.DiskSpaceManagement;
 using CymeNia.UniversalInstaller.Foundation.DriverInstallation;
-using CymeNia.UniversalInstaller.Foundation.PrerequisitesInstallation;
-using CymeNia.UniversalInstaller.Foundation.SupportedApplicationsManagement;
-using CymeNia.UniversalInstaller.Foundation.UniversalInstallerSettings;
+using CymeNia.UniversalInstaller.Foundation.Interfaces;
 using CymeNia.UniversalInstaller.Foundation.UserSession;
-using CymeNia.UniversalInstaller.Resources;
+using CymeNia.UniversalInstaller.UI;
 using ServerStandIn;
+using Unity;
+using ConnectorMonitoringStorage = CymeNia.Connector.Monitoring.ConnectorMonitoring.ConnectorMonitoringStorage;
 
 namespace CymeNia.Tests.Foundation.Services
 {
     /// <summary>
-    /// The Foundation services joined from the real classes of every part, as the program's
-    /// composition root joins them, against the server stand-in and Mono's registry. Only the
-    /// process start (msiexec and the vendor setups), the Windows Installer API and the Windows
-    /// folders are replaced.
+    /// The Foundation services from the program's composition root, against the server stand-in
+    /// and Mono's registry. Only the process start (msiexec and the vendor setups), the Windows
+    /// Installer API, the Windows folders and the network check's public sites are replaced.
     /// </summary>
     internal sealed class FoundationServices : IDisposable
     {
@@ -77,39 +63,20 @@ namespace CymeNia.Tests.Foundation.Services
                 ApplicationSettings.Set(typeof(ApplicationIdentifiers), name, id);
             }
 
-            var fileManager = new FileManager();
             var environment = new TemporaryWindowsFolders(TestEnvironment.CreateTemporaryFolder());
             LocalAppData = environment.ApplicationDataLocalDirectory;
-            var configuration = new UniversalInstallerFoundationConfiguration();
-            var supportedApplications = new SupportedApplicationsManager(configuration);
-            var diskSpace = new AppInstallationDiskSpaceManager(new DiskSpaceManager(), environment, configuration);
-            var downloads = TestEnvironment.CreateFileDownloadManager(Server);
-            var urls = new ThirdPartyInstallerUrlsConfiguration();
-            var checkers = new ThirdPartyInstalledCheckerFactory(MsiProducts, MsiProducts, RegistryEditor);
-            var dymoTerminator = new ApplicationsDependingDymoTerminator();
-            var thirdParties = new ThirdPartyInstallationService(
-                new InstallerFactory(urls, new ObsoleteAmbirDriverUninstaller(Launcher, RegistryEditor), dymoTerminator,
-                                     new NetFramework35Installer(downloads, Launcher, RegistryEditor),
-                                     new VisualCppRedistributableInstaller(downloads, Launcher, RegistryEditor),
-                                     downloads, checkers, Launcher, fileManager),
-                new UninstallerFactory(Launcher, fileManager, checkers, MsiProducts, RegistryEditor, downloads, urls, dymoTerminator));
-            var apiService = new CymeNiaApiService(new CymeNiaApiServiceConfiguration(), JsonSerializer);
-            Storage = new CymeNiaSharedCredentialsStorage(RegistryEditor, JsonSerializer);
-            MonitoringStorage = new ConnectorMonitoringStorage(RegistryEditor, environment, JsonSerializer);
-
-            Installation = new ApplicationInstallationService(
-                new PrerequisitesInstallationService(thirdParties, configuration), diskSpace, downloads, Launcher, environment, MsiProducts,
-                new AppUninstallCommandFactory(MonitoringStorage),
-                new ApplicationInstalledChecker[]
-                {
-                    new ConnectorInstalledChecker(fileManager, RegistryEditor), new ConciergeLinkInstalledChecker(fileManager, RegistryEditor),
-                    new TimeTrackerInstalledChecker(fileManager, RegistryEditor), new KeyLinkInstalledChecker(fileManager, RegistryEditor)
-                });
-            Applications = new ApplicationService(apiService, supportedApplications,
-                                                  new ApplicationIconProvider(new UniversalInstallerResourcesManager(), supportedApplications),
-                                                  new ApplicationLauncherFactory(Launcher, RegistryEditor, fileManager), Installation);
-            Drivers = new DriverInstallationService(thirdParties, diskSpace);
-            Session = new UserSessionService(apiService, Storage, new DeviceUserInfoBuilder(JsonSerializer));
+            var container = new CompositionRoot().Container;
+            container.RegisterInstance<ILauncher>(Launcher);
+            container.RegisterInstance<IProductCodeInfoViewer>(MsiProducts);
+            container.RegisterInstance<IUpgradeCodeInfoViewer>(MsiProducts);
+            container.RegisterInstance<IEnvironmentInfoService>(environment);
+            container.RegisterInstance<INetworkManagerSettings>(new LoopbackNetworkManagerSettings(Server.BaseUri));
+            Storage = (CymeNiaSharedCredentialsStorage)container.Resolve<ICymeNiaSharedCredentialsStorage>();
+            MonitoringStorage = (ConnectorMonitoringStorage)container.Resolve<IConnectorMonitoringStorage>();
+            Installation = (ApplicationInstallationService)container.Resolve<IApplicationInstallationService>();
+            Applications = (ApplicationService)container.Resolve<IApplicationService>();
+            Drivers = (DriverInstallationService)container.Resolve<IDriverInstallationService>();
+            Session = (UserSessionService)container.Resolve<IUserSessionService>();
         }
 
         /// <summary>
