@@ -1,35 +1,32 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
-using CymeNia.Common;
+using System.Threading;
+using System;
 using CymeNia.Common.Configuration;
-using CymeNia.Common.FileSystemUtilities;
+using CymeNia.Common.InternetUtilities;
 using CymeNia.Common.RegistryManagement;
+using CymeNia.Common.SystemUtilities;
+using CymeNia.Common;
 using CymeNia.Installation.Configuration;
 using CymeNia.Installation.ThirdParty;
-using CymeNia.Installation.ThirdParty.Installation;
-using CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfigurationFactories.AmbirIdCardScanner;
-using CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfigurationFactories.DymoLabelPrinter;
-using CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfigurationFactories.Way2CallDialer;
-using CymeNia.Installation.ThirdParty.ThirdPartyInstalledCheck;
-using CymeNia.Installation.ThirdParty.Uninstallation;
 using CymeNia.Tests.Installation;
 using CymeNia.Tests.Support;
 using CymeNia.UniversalInstaller.Foundation.Interfaces;
-using CymeNia.UniversalInstaller.Foundation.PrerequisitesInstallation;
 using CymeNia.UniversalInstaller.Foundation.SupportedApplicationsManagement;
 using CymeNia.UniversalInstaller.Foundation.ThirdPartiesInstallation;
+using CymeNia.UniversalInstaller.UI;
 using ServerStandIn;
+using Unity;
 using Xunit;
 
 namespace CymeNia.Tests.Foundation
 {
     /// <summary>
     /// The SQL Server Express instances of ConciergeLink, TimeTracker and KeyLink, installed through
-    /// 018 from the stand-in server; only the process start and the MSI API are replaced.
+    /// 018 from the stand-in server, with the program's composition root; only the process start,
+    /// the MSI API and the network check's public sites are replaced.
     /// </summary>
     public sealed class PrerequisitesInstallationServiceTests : IDisposable
     {
@@ -46,17 +43,14 @@ namespace CymeNia.Tests.Foundation
             TestEnvironment.UseTemporaryRegistry();
             _registryEditor = new RegistryEditor();
             ApplicationSettings.Set(typeof(CommonConfigManager), "AppDataDirectory", TestEnvironment.CreateTemporaryFolder());
-            var fileManager = new FileManager();
-            var downloads = TestEnvironment.CreateFileDownloadManager(_server);
-            var urls = new ThirdPartyInstallerUrlsConfiguration();
             var msiProducts = new InstalledMsiProducts();
-            var checkers = new ThirdPartyInstalledCheckerFactory(msiProducts, msiProducts, _registryEditor);
-            var dymoTerminator = new ApplicationsDependingDymoTerminator();
-            var installers = new InstallerFactory(urls, new ObsoleteAmbirDriverUninstaller(_launcher, _registryEditor), dymoTerminator,
-                new NetFramework35Installer(downloads, _launcher, _registryEditor), new VisualCppRedistributableInstaller(downloads, _launcher, _registryEditor),
-                downloads, checkers, _launcher, fileManager);
-            var uninstallers = new UninstallerFactory(_launcher, fileManager, checkers, msiProducts, _registryEditor, downloads, urls, dymoTerminator);
-            _service = new PrerequisitesInstallationService(new ThirdPartyInstallationService(installers, uninstallers), _configuration);
+            var container = new CompositionRoot().Container;
+            container.RegisterInstance<ILauncher>(_launcher);
+            container.RegisterInstance<IProductCodeInfoViewer>(msiProducts);
+            container.RegisterInstance<IUpgradeCodeInfoViewer>(msiProducts);
+            container.RegisterInstance<INetworkManagerSettings>(new LoopbackNetworkManagerSettings(_server.BaseUri));
+            container.RegisterInstance<IUniversalInstallerFoundationConfiguration>(_configuration);
+            _service = container.Resolve<IPrerequisitesInstallationService>();
 
             Directory.CreateDirectory(Path.Combine(_server.DataFolder, "files"));
             File.WriteAllBytes(Path.Combine(_server.DataFolder, "files", "sqlexpress.exe"), new byte[] { 42 });
