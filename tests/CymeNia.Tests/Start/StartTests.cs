@@ -125,7 +125,8 @@ namespace CymeNia.Tests.Start
 
             var page = container.Resolve<ApplicationsSelectionViewModel>();
             page.OnNavigatedTo(new NavigationContext(new NavigationParameters()));
-            for (var waited = 0; page.IsLoadingApplications && waited < 200; waited++)
+            // The page clears IsLoadingApplications before it fills the list or shows the error.
+            for (var waited = 0; !(page.Applications.Any() || page.ShouldShowError) && waited < 200; waited++)
             {
                 await Task.Delay(50);
             }
