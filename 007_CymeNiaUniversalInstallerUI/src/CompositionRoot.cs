@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading.Tasks;
 using CymeNia.Analytics.GoogleAnalytics;
 using CymeNia.Analytics.GoogleAnalytics.Configuration;
@@ -9,9 +10,11 @@ using CymeNia.CAUS.ServiceProxies;
 using CymeNia.CAUS.ServiceProxies.Configuration;
 using CymeNia.CAUS.ServiceProxies.CymeNiaApiService;
 using CymeNia.Common;
+using CymeNia.Common.Archiving;
 using CymeNia.Common.Configuration;
 using CymeNia.Common.DiskSpaceManagement;
 using CymeNia.Common.DownloadManagement;
+using CymeNia.Common.EventLogManagement;
 using CymeNia.Common.FileSystemUtilities;
 using CymeNia.Common.Hashing;
 using CymeNia.Common.InternetUtilities;
@@ -30,6 +33,21 @@ using CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfigurat
 using CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfigurationFactories.Way2CallDialer;
 using CymeNia.Installation.ThirdParty.ThirdPartyInstalledCheck;
 using CymeNia.Installation.ThirdParty.Uninstallation;
+using CymeNia.Localization;
+using CymeNia.Localization.Configuration;
+using CymeNia.MantisBT;
+using CymeNia.MantisBT.Configuration;
+using CymeNia.MantisBT.DataContracts.Factories;
+using CymeNia.Reporting;
+using CymeNia.Reporting.Attachments;
+using CymeNia.Reporting.CAUS;
+using CymeNia.Reporting.Configuration;
+using CymeNia.Reporting.DeviceInfoProviders;
+using CymeNia.Reporting.Interfaces;
+using CymeNia.Reporting.ReportingInfoAppenders;
+using CymeNia.Sentry;
+using CymeNia.Sentry.Configuration;
+using CymeNia.Sentry.Interfaces;
 using CymeNia.SharedCredentials;
 using CymeNia.UniversalInstaller.Foundation.Analytics;
 using CymeNia.UniversalInstaller.Foundation.ApplicationIcons;
@@ -42,21 +60,27 @@ using CymeNia.UniversalInstaller.Foundation.DiskSpaceManagement;
 using CymeNia.UniversalInstaller.Foundation.DriverInstallation;
 using CymeNia.UniversalInstaller.Foundation.Interfaces;
 using CymeNia.UniversalInstaller.Foundation.PrerequisitesInstallation;
+using CymeNia.UniversalInstaller.Foundation.Reporting;
 using CymeNia.UniversalInstaller.Foundation.SupportedApplicationsManagement;
 using CymeNia.UniversalInstaller.Foundation.UniversalInstallerSettings;
 using CymeNia.UniversalInstaller.Foundation.UserSession;
 using CymeNia.UniversalInstaller.Resources;
 using CymeNia.UniversalInstaller.UI.InteractionTracking;
+using CymeNia.UniversalInstaller.UI.Interfaces;
 using CymeNia.UniversalInstaller.UI.ViewModels.Entities.Factories;
+using CymeNia.UniversalInstaller.UI.ViewModels.GeneralSettings;
+using CymeNia.UniversalInstaller.UI.ViewModels.Reporting;
 using CymeNia.UniversalInstaller.UI.Views;
 using CymeNia.UniversalInstaller.UI.Views.ApplicationInstallation;
 using CymeNia.UniversalInstaller.UI.Views.ApplicationModification;
 using CymeNia.UniversalInstaller.UI.Views.DriverInstallation;
 using CymeNia.UniversalInstaller.UI.Views.DriverUninstallation;
+using CymeNia.UniversalInstaller.UI.Views.GeneralSettings;
 using CymeNia.UniversalInstaller.UI.Views.Installation;
 using CymeNia.Wpf.Dialogs;
 using CymeNia.Wpf.Infrastructure;
 using CymeNia.Wpf.Prism;
+using NLog;
 using Prism.Regions;
 using Unity;
 
@@ -75,6 +99,9 @@ namespace CymeNia.UniversalInstaller.UI
         {
             Container = new UnityContainer();
             RegisterServices(Container);
+            // The log file lies in the folder whose logs the problem reports attach.
+            LogManager.Configuration.Variables["logDirectory"] = Path.Combine(Container.Resolve<ICommonConfigManager>().AppDataDirectory,
+                Container.Resolve<IReportingConfiguration>().ApplicationLogsDirectory);
         }
 
         #region Registrations
@@ -100,6 +127,16 @@ namespace CymeNia.UniversalInstaller.UI
             container.RegisterSingleton<IFileDownloadManager, FileDownloadManager>();
             container.RegisterSingleton<IProductCodeInfoViewer, ProductCodeInfoViewer>();
             container.RegisterSingleton<IUpgradeCodeInfoViewer, UpgradeCodeInfoViewer>();
+            container.RegisterSingleton<IZipArchiver, ZipArchiver>();
+            container.RegisterSingleton<IEventLogManager, EventLogManager>();
+
+            // The application language (019)
+            container.RegisterSingleton<IApplicationLanguageManager, ApplicationLanguageManager>();
+            container.RegisterSingleton<ISystemLanguageManager, SystemLanguageManager>();
+            container.RegisterSingleton<IDefaultApplicationsLanguageManager, DefaultApplicationsLanguageManager>();
+            container.RegisterSingleton<ILocalizationSettingsProvider, LocalizationSettingsProvider>();
+            container.RegisterSingleton<IApplicationLanguageConfiguration, ApplicationLanguageConfiguration>();
+            container.RegisterSingleton<IApplicationLanguageService, ApplicationLanguageService>();
 
             // Third-party drivers (018) and the Connector's monitoring storage (013)
             container.RegisterSingleton<IThirdPartyInstallerUrlsConfiguration, ThirdPartyInstallerUrlsConfiguration>();
@@ -123,6 +160,23 @@ namespace CymeNia.UniversalInstaller.UI
             container.RegisterSingleton<IGoogleAnalyticsConfiguration, GoogleAnalyticsConfiguration>();
             container.RegisterSingleton<IGoogleAnalyticsService, GoogleAnalyticsService>();
 
+            // Problem reports to MantisBT and crash reports to Sentry (020, 005, 021, 022)
+            container.RegisterSingleton<IMantisBTConfiguration, MantisBTConfiguration>();
+            container.RegisterSingleton<IIssueDataContractFactory, IssueDataContractFactory>();
+            container.RegisterSingleton<IMantisBTClient, MantisBTClient>();
+            container.RegisterSingleton<ISentryClientConfiguration, SentryClientConfiguration>();
+            container.RegisterSingleton<ISentryClient, SentryClient>();
+            container.RegisterSingleton<IDeviceInfoProvider, CausDeviceInfoProvider>();
+            container.RegisterSingleton<IUserInfoProvider, RegistryUserInfoProvider>();
+            container.RegisterSingleton<IReportingService, ReportingService>();
+            container.RegisterSingleton<IReportingConfiguration, ReportingConfiguration>();
+            container.RegisterSingleton<IReportAttachmentFactory, ReportAttachmentFactory>();
+            // The composite gets every named appender.
+            container.RegisterSingleton<IReportingInfoAppender, DefaultReportingInfoAppender>(nameof(DefaultReportingInfoAppender));
+            container.RegisterSingleton<IReportingInfoAppender, CompositeReportingInfoAppender>();
+            container.RegisterSingleton<IReportAttachmentsService, ReportAttachmentsService>();
+            container.RegisterSingleton<IReportBuilderFactory, ReportBuilderFactory>();
+
             // Foundation (026) and the program's strings and icons (008)
             container.RegisterSingleton<IUniversalInstallerResourcesManager, UniversalInstallerResourcesManager>();
             container.RegisterSingleton<IUniversalInstallerFoundationConfiguration, UniversalInstallerFoundationConfiguration>();
@@ -142,9 +196,12 @@ namespace CymeNia.UniversalInstaller.UI
             container.RegisterSingleton<IDriverInstallationRequestService, InstallationRequestService>();
             container.RegisterSingleton<IUiAnalyticsService, UiAnalyticsService>();
             container.RegisterSingleton<IUserSessionService, UserSessionService>();
+            container.RegisterSingleton<IUiReportingService, UiReportingService>();
 
             // The program's view-model helpers (007)
             container.RegisterSingleton<IDriverViewModelFactory, DriverViewModelFactory>();
+            container.RegisterType<ILanguageSelectorViewModel, LanguageSelectorViewModel>();
+            container.RegisterType<IReportingViewModel, ReportingViewModel>();
         }
 
         /// <summary>
@@ -165,6 +222,7 @@ namespace CymeNia.UniversalInstaller.UI
             var navigationService = new NavigationService(regionManager, viewViewModelTypeResolver, resolver);
             navigationService.RegisterViewWithRegion(UniversalInstallerRegions.ContentRegion, typeof(ApplicationsSelectionView));
             navigationService.RegisterViewWithRegion(UniversalInstallerRegions.ContentRegion, typeof(SettingsView));
+            navigationService.RegisterViewWithRegion(UniversalInstallerRegions.SettingsRegion, typeof(GeneralSettingsView));
             navigationService.RegisterViewWithRegion(UniversalInstallerRegions.InstallationRegion, typeof(ConsentView));
             navigationService.RegisterViewWithRegion(UniversalInstallerRegions.InstallationRegion, typeof(ApplicationsInstallationView));
             navigationService.RegisterViewWithRegion(UniversalInstallerRegions.InstallationRegion, typeof(InstallationResultView));
@@ -181,12 +239,15 @@ namespace CymeNia.UniversalInstaller.UI
         #endregion
 
         /// <summary>
-        /// Sets the interaction tracker over the initialised analytics, and restores the session the
-        /// other CymeNia applications share (which hands the stored device id to the API client), so
-        /// the first page can load the applications.
+        /// Sets up the application language before the main window is built, sets the interaction tracker
+        /// over the initialised analytics, restores the session the other CymeNia applications share
+        /// (which hands the stored device id to the API client), so the first page can load the
+        /// applications, and initialises reporting, which attaches the crash handler.
         /// </summary>
         public async Task StartAsync()
         {
+            Container.Resolve<IApplicationLanguageService>().SetUpApplicationLanguage();
+
             var uiAnalyticsService = Container.Resolve<IUiAnalyticsService>();
             uiAnalyticsService.Initialize();
             TrackerContext.Current = new UserInteractionTracker(uiAnalyticsService);
@@ -197,6 +258,8 @@ namespace CymeNia.UniversalInstaller.UI
                 var isSessionRestored = await userSessionService.RestoreSessionAsync();
                 LoggerContext.Current.Log($"Session restored: {isSessionRestored}.");
             }
+
+            await Container.Resolve<IUiReportingService>().InitializeAsync();
         }
     }
 }

@@ -8,6 +8,8 @@ namespace CymeNia.UniversalInstaller.UI
     {
         public const string ApplicationsSelectionView = nameof(ApplicationsSelectionView);
         public const string SettingsView = nameof(SettingsView);
+        public const string GeneralSettingsView = nameof(GeneralSettingsView);
+        public const string NeedHelpDialogView = nameof(NeedHelpDialogView);
         public const string InstallationDialogView = nameof(InstallationDialogView);
         public const string ConsentView = nameof(ConsentView);
         public const string DriversToInstallSelectionView = nameof(DriversToInstallSelectionView);

@@ -30,9 +30,11 @@ namespace CymeNia.Wpf.Prism
             new Dictionary<string, List<(string, KeyValuePair<string, object>[])>>();
         private readonly ConditionalWeakTable<object, string> _viewNames = new ConditionalWeakTable<object, string>();
         /// <summary>
-        /// The region GoBack goes back in: the one navigated last.
+        /// The regions navigated, the one navigated last at the end. GoBack goes back in the last
+        /// one that has a page to go back to, so a page that navigates a region of its own can
+        /// still be left.
         /// </summary>
-        private string _lastRegionName;
+        private readonly List<string> _navigatedRegionNames = new List<string>();
 
         public event EventHandler<NavigationEventArgs> Navigating;
 
@@ -80,14 +82,15 @@ namespace CymeNia.Wpf.Prism
 
         public bool GoBack()
         {
-            if (_lastRegionName == null || GetJournal(_lastRegionName).Count < 2)
+            var regionName = _navigatedRegionNames.LastOrDefault(name => GetJournal(name).Count >= 2);
+            if (regionName == null)
             {
                 return false;
             }
 
-            var journal = GetJournal(_lastRegionName);
+            var journal = GetJournal(regionName);
             var previousPage = journal[journal.Count - 2];
-            if (!Navigate(_lastRegionName, previousPage.ViewName, previousPage.Parameters, false))
+            if (!Navigate(regionName, previousPage.ViewName, previousPage.Parameters, false))
             {
                 return false;
             }
@@ -170,7 +173,8 @@ namespace CymeNia.Wpf.Prism
                     GetJournal(regionName).Add((target, parameters));
                 }
 
-                _lastRegionName = regionName;
+                _navigatedRegionNames.Remove(regionName);
+                _navigatedRegionNames.Add(regionName);
                 GetNavigationAware(view)?.OnNavigatedTo(navigationContext);
             }
             catch (Exception exception)

@@ -7,7 +7,7 @@ namespace CymeNia.Tests.Api
 {
     /// <summary>
     /// The server stand-in holding one user, with the settings of parts 009, 010 and 011 pointed at
-    /// it (as the program's App.config would).
+    /// it (App.config gives the program its URLs and scope only, not the client and keys).
     /// </summary>
     internal static class ApiServer
     {

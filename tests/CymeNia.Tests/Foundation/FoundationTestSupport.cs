@@ -1,5 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using CymeNia.Common;
+using CymeNia.Common.EventLogManagement;
 using CymeNia.Common.RegistryManagement;
 using CymeNia.Common.SystemUtilities;
 using CymeNia.Common.SystemUtilities.FileExecution;
@@ -10,7 +14,8 @@ using CymeNia.UniversalInstaller.Foundation.SupportedApplicationsManagement;
 namespace CymeNia.Tests.Foundation
 {
     /// <summary>
-    /// The foundation settings; their implementation comes with the program's composition.
+    /// The foundation settings as each test sets them; the program reads its settings through
+    /// UniversalInstallerFoundationConfiguration.
     /// </summary>
     internal sealed class FoundationConfiguration : IUniversalInstallerFoundationConfiguration
     {
@@ -86,5 +91,14 @@ namespace CymeNia.Tests.Foundation
         public int? ExecuteFile(string path, string args, bool isAsynchronously, bool shouldWaitForExit, bool inheritConsole) => throw new NotSupportedException();
         public FileExecutionResult ExecuteFile(string path, FileExecutionOptions fileExecutionOptions) => throw new NotSupportedException();
         public bool CheckIfLaunched(string processName) => false;
+    }
+
+    /// <summary>
+    /// Event logs are exported by Windows itself.
+    /// </summary>
+    internal sealed class ExportedEventLogs : IEventLogManager
+    {
+        public OperationResult<Stream> ExportEventLog(string logName, DateTime startDateTime) =>
+            OperationResult.CreateSuccessful<Stream>(new MemoryStream(Encoding.UTF8.GetBytes(logName + " events")));
     }
 }

@@ -159,8 +159,8 @@ namespace CymeNia.Tests.Foundation
         }
 
         /// <summary>
-        /// Application ids 1 to 4 in the order of SupportedApplication; the real manager comes with
-        /// the program's composition.
+        /// Application ids 1 to 4 in the order of SupportedApplication, in place of the program's
+        /// SupportedApplicationsManager, which reads them from its settings.
         /// </summary>
         private sealed class SupportedApplicationsById : ISupportedApplicationsManager
         {

@@ -126,7 +126,8 @@ namespace CymeNia.Tests.Foundation
             applications.Select(application => new SelectedApplication(application)).ToList();
 
         /// <summary>
-        /// An application chosen for installation; the real controller comes with the program's composition.
+        /// An application chosen for installation, in place of 026's ApplicationController, which
+        /// needs the product API.
         /// </summary>
         private sealed class SelectedApplication : IApplicationController
         {

@@ -2,32 +2,18 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Text;
 using System.Threading.Tasks;
-using CymeNia.Common;
-using CymeNia.Common.Archiving;
 using CymeNia.Common.Configuration;
 using CymeNia.Common.EventLogManagement;
-using CymeNia.Common.FileSystemUtilities;
-using CymeNia.Common.RegistryManagement;
-using CymeNia.Common.Serializers;
-using CymeNia.MantisBT;
-using CymeNia.MantisBT.Configuration;
-using CymeNia.MantisBT.DataContracts.Factories;
+using CymeNia.Common.SystemUtilities;
 using CymeNia.Reporting;
-using CymeNia.Reporting.Attachments;
-using CymeNia.Reporting.Configuration;
-using CymeNia.Reporting.DeviceInfoProviders;
-using CymeNia.Reporting.ReportingInfoAppenders;
-using CymeNia.Sentry;
-using CymeNia.Sentry.Configuration;
-using CymeNia.SharedCredentials;
 using CymeNia.Tests.Installation;
 using CymeNia.Tests.Support;
 using CymeNia.UniversalInstaller.Foundation.Interfaces;
-using CymeNia.UniversalInstaller.Foundation.Reporting;
+using CymeNia.UniversalInstaller.UI;
 using Newtonsoft.Json.Linq;
 using ServerStandIn;
+using Unity;
 using Xunit;
 
 namespace CymeNia.Tests.Foundation
@@ -41,30 +27,22 @@ namespace CymeNia.Tests.Foundation
         private readonly StandInServer _server = TestEnvironment.StartServer();
         private readonly TemporaryWindowsFolders _folders;
         private readonly IUiReportingService _service;
+        private readonly string _issues;
 
         public UiReportingServiceTests()
         {
             TestEnvironment.UseTemporaryRegistry();
             _folders = new TemporaryWindowsFolders(TestEnvironment.CreateTemporaryFolder());
             ApplicationSettings.Set(typeof(CommonConfigManager), "AppDataDirectory", TestEnvironment.CreateTemporaryFolder());
-            Directory.CreateDirectory(Path.Combine(_server.DataFolder, "MantisBT"));
-            File.WriteAllText(Path.Combine(_server.DataFolder, "MantisBT", "Projects.json"), @"[{""id"": 7, ""name"": ""Universal Installer""}]");
-            ApplicationSettings.Set(typeof(MantisBTClient), "ApiServiceUrl", new Uri(_server.BaseUri, "api/rest/").ToString());
-            ApplicationSettings.Set(typeof(MantisBTClient), "ProjectId", 7);
+            _issues = TestEnvironment.UseMantisBT(_server);
             ApplicationSettings.Set(typeof(ReportingService), "ApplicationLogsArchiveName", "UniversalInstallerLogs");
 
-            var registryEditor = new RegistryEditor();
-            var jsonSerializer = new NewtonsoftJsonSerializer();
-            var storage = new CymeNiaSharedCredentialsStorage(registryEditor, jsonSerializer);
-            var fileManager = new FileManager();
-            var attachmentFactory = new ReportAttachmentFactory(new ZipArchiver(fileManager), fileManager);
-            var mantisConfiguration = new MantisBTConfiguration();
-            var reportingService = new ReportingService(new MantisBTClient(mantisConfiguration, jsonSerializer, new IssueDataContractFactory(mantisConfiguration)),
-                new SentryClient(new SentryClientConfiguration(), _folders), new RegistryDeviceInfoProvider(storage), new RegistryUserInfoProvider(storage));
-            var attachmentsService = new ReportAttachmentsService(_folders, fileManager,
-                new CompositeReportingInfoAppender(new IReportingInfoAppender[] { new DefaultReportingInfoAppender(storage) }),
-                new ExportedEventLogs(), new ReportingConfiguration(), new RegistryDeviceInfoProvider(storage), new CommonConfigManager(), attachmentFactory);
-            _service = new UiReportingService(reportingService, new ReportBuilderFactory(), attachmentsService, attachmentFactory, _folders, fileManager);
+            // The reporting chain from the program's composition root; Windows' folders and event
+            // logs are replaced.
+            var container = new CompositionRoot().Container;
+            container.RegisterInstance<IEnvironmentInfoService>(_folders);
+            container.RegisterInstance<IEventLogManager>(new ExportedEventLogs());
+            _service = container.Resolve<IUiReportingService>();
         }
 
         public void Dispose()
@@ -111,7 +89,7 @@ namespace CymeNia.Tests.Foundation
             Assert.Equal(new[] { "ApplicationEventLog.evtx.zip", "AdditionalInfo.txt" }, issue["files"].Select(file => (string)file["name"]));
         }
 
-        private JArray SentIssues() => JArray.Parse(File.ReadAllText(Path.Combine(_server.DataFolder, "MantisBT", "Issues.json")));
+        private JArray SentIssues() => JArray.Parse(File.ReadAllText(_issues));
 
         /// <summary>
         /// The contents of the files of the archive.
@@ -123,15 +101,6 @@ namespace CymeNia.Tests.Foundation
                 return archive.Entries.Where(entry => entry.Name.Length > 0 && entry.Name != "[Content_Types].xml")
                     .Select(entry => new StreamReader(entry.Open()).ReadToEnd()).ToArray();
             }
-        }
-
-        /// <summary>
-        /// Event logs are exported by Windows itself.
-        /// </summary>
-        private sealed class ExportedEventLogs : IEventLogManager
-        {
-            public OperationResult<Stream> ExportEventLog(string logName, DateTime startDateTime) =>
-                OperationResult.CreateSuccessful<Stream>(new MemoryStream(Encoding.UTF8.GetBytes(logName + " events")));
         }
     }
 }

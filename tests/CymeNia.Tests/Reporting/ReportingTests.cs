@@ -56,10 +56,9 @@ namespace CymeNia.Tests.Reporting
             _storage.StoreDeviceName("Front desk");
             _storage.StoreUserInfo(new UserInfo { Id = 42, Username = "anna", BuildingInfo = new BuildingInfo { Id = 7, Name = "Harbour View" } });
 
-            Directory.CreateDirectory(Path.Combine(_server.DataFolder, "MantisBT"));
-            File.WriteAllText(Path.Combine(_server.DataFolder, "MantisBT", "Projects.json"), @"[{""id"": 7, ""name"": ""Universal Installer""}]");
-            ApplicationSettings.Set(typeof(MantisBTClient), "ApiServiceUrl", new Uri(_server.BaseUri, "api/rest/").ToString());
-            ApplicationSettings.Set(typeof(MantisBTClient), "ProjectId", 7);
+            TestEnvironment.UseMantisBT(_server);
+            // An app-data folder of its own, where no other test's program writes its log.
+            ApplicationSettings.Set(typeof(CommonConfigManager), "AppDataDirectory", TestEnvironment.CreateTemporaryFolder());
             ApplicationSettings.Set(typeof(ReportingService), "ConnectorLogsDirectory", _connectorLogs);
             ApplicationSettings.Set(typeof(ReportingService), "ApplicationLogsArchiveName", "UniversalInstallerLogs");
             ApplicationSettings.Set(typeof(SentryClient), "SentryDsn", $"http://public:secret@127.0.0.1:{_server.BaseUri.Port}/3");

@@ -60,6 +60,7 @@ namespace CymeNia.Tests.Start
                 var sharedCredentials = new CymeNiaSharedCredentialsStorage(_registryEditor, new NewtonsoftJsonSerializer());
                 sharedCredentials.StoreApiRefreshToken(signIn.RefreshToken);
                 sharedCredentials.StoreDeviceId(device.Value);
+                sharedCredentials.StoreDeviceName("Front desk");
 
                 var page = await StartAndOpenFirstPageAsync(server);
 

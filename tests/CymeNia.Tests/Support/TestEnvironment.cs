@@ -8,6 +8,8 @@ using CymeNia.Common.FileSystemUtilities;
 using CymeNia.Common.Hashing;
 using CymeNia.Common.InternetUtilities;
 using CymeNia.Common.Serializers;
+using CymeNia.MantisBT;
+using CymeNia.Tests.Installation;
 using ServerStandIn;
 using Xunit;
 
@@ -63,6 +65,19 @@ namespace CymeNia.Tests.Support
             var server = new StandInServer(CreateTemporaryFolder());
             server.Start();
             return server;
+        }
+
+        /// <summary>
+        /// Points 020's settings at MantisBT on the stand-in, with the reports' project 7; returns
+        /// the file where the stand-in keeps the issues.
+        /// </summary>
+        public static string UseMantisBT(StandInServer server)
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(server.DataFolder, "MantisBT")).FullName;
+            File.WriteAllText(Path.Combine(folder, "Projects.json"), @"[{""id"": 7, ""name"": ""Universal Installer""}]");
+            ApplicationSettings.Set(typeof(MantisBTClient), "ApiServiceUrl", new Uri(server.BaseUri, "api/rest/").ToString());
+            ApplicationSettings.Set(typeof(MantisBTClient), "ProjectId", 7);
+            return Path.Combine(folder, "Issues.json");
         }
     }
 

@@ -6,6 +6,7 @@ using CymeNia.CAUS.ServiceProxies;
 using CymeNia.CAUS.ServiceProxies.CymeNiaApiService;
 using CymeNia.Common;
 using CymeNia.Common.Configuration;
+using CymeNia.Common.EventLogManagement;
 using CymeNia.Common.InternetUtilities;
 using CymeNia.Common.RegistryManagement;
 using CymeNia.Common.SystemUtilities;
@@ -30,8 +31,9 @@ namespace CymeNia.Tests.UI
 {
     /// <summary>
     /// The program's container (its composition root) over the stand-in server and Mono's
-    /// registry. Replaced: process starts, the MSI API and the Windows folders, the public sites of
-    /// the network check, and what needs WPF: dialogs, regions, the UI thread, the driver images.
+    /// registry. Replaced: process starts, the MSI API, the Windows folders and event logs, the
+    /// public sites of the network check, and what needs WPF: dialogs, regions, the UI thread, the
+    /// driver images.
     /// </summary>
     internal sealed class UiServices : IDisposable
     {
@@ -48,7 +50,7 @@ namespace CymeNia.Tests.UI
             TestEnvironment.UseTemporaryRegistry();
             ApplicationSettings.Set(typeof(CommonConfigManager), "AppDataDirectory", TestEnvironment.CreateTemporaryFolder());
             ApiServer.WriteData(Server, "files/ping", "pong");
-            // The product API's ids of the applications, as App.config gives them.
+            // The product API's ids of the applications, which App.config leaves at 011's default 0.
             foreach (var (name, id) in new[] { ("ConnectorId", 1), ("ConciergeLinkId", 2), ("TimeTrackerId", 3), ("KeyLinkId", 4) })
             {
                 ApplicationSettings.Set(typeof(CymeNiaApiService), name, id);
@@ -61,6 +63,7 @@ namespace CymeNia.Tests.UI
             Container.RegisterInstance<IProductCodeInfoViewer>(MsiProducts);
             Container.RegisterInstance<IUpgradeCodeInfoViewer>(MsiProducts);
             Container.RegisterInstance<IEnvironmentInfoService>(new TemporaryWindowsFolders(TestEnvironment.CreateTemporaryFolder()));
+            Container.RegisterInstance<IEventLogManager>(new ExportedEventLogs());
             Container.RegisterInstance<INetworkManagerSettings>(new LoopbackNetworkManagerSettings(new Uri(Server.BaseUri, "files/ping")));
             Container.RegisterInstance<IDialogService>(Dialogs);
             Container.RegisterInstance<INavigationService>(Navigation);
@@ -138,9 +141,14 @@ namespace CymeNia.Tests.UI
         public bool Navigate(string target, params KeyValuePair<string, object>[] parameters) => throw new NotSupportedException();
         public void RegisterViewWithRegion(string regionName, Type viewType, Type parentView = null) => throw new NotSupportedException();
         public string GetActiveViewNameBy(string regionName) => throw new NotSupportedException();
-        public bool GoBack() => throw new NotSupportedException();
+        public bool GoBack()
+        {
+            Calls.Add((null, nameof(GoBack), null));
+            return true;
+        }
+
         public void ClearNavigationHistory() => throw new NotSupportedException();
-        public void ClearNavigationHistory(string regionName) => throw new NotSupportedException();
+        public void ClearNavigationHistory(string regionName) => Calls.Add((regionName, nameof(ClearNavigationHistory), null));
         public void RemoveLastPageFromHistory(string regionName) => throw new NotSupportedException();
         public string PreviewViewName(string regionName) => throw new NotSupportedException();
         public void DefineRegionSortComparison(string regionName, Comparison<object> comparison) => throw new NotSupportedException();

@@ -107,6 +107,20 @@ namespace CymeNia.Tests.Wpf
         }
 
         [Fact]
+        public void GoesBackInTheLastRegionWithAPageToGoBackTo()
+        {
+            _navigationService.Navigate(MainRegion, nameof(NavHomeView));
+            _navigationService.Navigate(MainRegion, nameof(NavDetailsView));
+            // The details page shows a page in a region of its own.
+            _navigationService.Navigate("SideRegion", nameof(NavHomeView));
+
+            Assert.True(_navigationService.GoBack());
+
+            Assert.Equal(nameof(NavHomeView), _navigationService.GetActiveViewNameBy(MainRegion));
+            Assert.Equal(nameof(NavHomeView), _navigationService.GetActiveViewNameBy("SideRegion"));
+        }
+
+        [Fact]
         public void NavigatesByTargetToItsRegisteredRegion()
         {
             _navigationService.RegisterViewWithRegion("SideRegion", typeof(NavHomeView));

@@ -57,7 +57,7 @@ namespace CymeNia.Tests.Foundation.Services
             TestEnvironment.UseTemporaryRegistry();
             DeleteKeys();
             ApplicationSettings.Set(typeof(CommonConfigManager), "AppDataDirectory", TestEnvironment.CreateTemporaryFolder());
-            // The product API's ids of the applications, as the program's App.config gives them.
+            // The product API's ids of the applications, which App.config leaves at 011's default 0.
             foreach (var (name, id) in new[] { ("ConnectorId", 1), ("ConciergeLinkId", 2), ("TimeTrackerId", 3), ("KeyLinkId", 4) })
             {
                 ApplicationSettings.Set(typeof(ApplicationIdentifiers), name, id);
