@@ -24,10 +24,9 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels
     {
         private readonly IDialogService _dialogService;
         private readonly INavigationService _navigationService;
+        private readonly IReportingViewModel _reporting;
 
         public ILanguageSelectorViewModel LanguageSelector { get; }
-
-        public IReportingViewModel Reporting { get; }
 
         public IEnumerable<NavigationCommandViewModel> NavigationCommands { get; }
 
@@ -41,7 +40,7 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels
             INavigationService navigationService)
         {
             LanguageSelector = languageSelector;
-            Reporting = reporting;
+            _reporting = reporting;
             _dialogService = dialogService;
             _navigationService = navigationService;
 
@@ -74,9 +73,9 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels
 
         private async void OpenNeedHelpDialog()
         {
-            Reporting.InitializeOrRestore();
-            await _dialogService.ShowDialogAsync(UniversalInstallerViews.NeedHelpDialogView, Reporting);
-            Reporting.Suspend();
+            _reporting.InitializeOrRestore();
+            await _dialogService.ShowDialogAsync(UniversalInstallerViews.NeedHelpDialogView, _reporting);
+            _reporting.Suspend();
         }
 
         /// <summary>
