@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
 using CymeNia.Common.Threading;
@@ -50,8 +51,8 @@ namespace CymeNia.Analytics
         }
 
         /// <summary>
-        /// Fire-and-forget so callers never wait; as async void, an exception thrown by a tracking
-        /// call escapes to the synchronization context instead of a returned task.
+        /// Fire-and-forget so callers never wait; an exception thrown by a tracking call is caught
+        /// and that request dropped, so it does not escape this async void method.
         /// </summary>
         private async void TryStartProcessTrackRequests()
         {
@@ -67,7 +68,16 @@ namespace CymeNia.Analytics
                 // next is dequeued. The Task<bool> result is ignored, so a request reported as
                 // failed is not retried.
                 while (_trackRequests.TryDequeue(out var trackRequest))
-                    await trackRequest.ExecuteRequestAsync(_analyticsService);
+                {
+                    try
+                    {
+                        await trackRequest.ExecuteRequestAsync(_analyticsService);
+                    }
+                    catch (Exception)
+                    {
+                        // A request that throws is dropped so the remaining requests still go out.
+                    }
+                }
             }
         }
 
