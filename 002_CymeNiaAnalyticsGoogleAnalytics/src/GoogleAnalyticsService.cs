@@ -25,7 +25,7 @@ namespace CymeNia.Analytics.GoogleAnalytics
         private readonly SimpleTracker _tracker;
         private string _clientId;
         private string _userId;
-        private IReadOnlyDictionary<string, string> _sessionParameters;
+        private IReadOnlyDictionary<string, string> _sessionParameters = new Dictionary<string, string>(0);
         private IReadOnlyDictionary<string, int> _additionalParametersCustomDimansionsMappings;
 
         /// <summary>
@@ -148,7 +148,7 @@ namespace CymeNia.Analytics.GoogleAnalytics
             sessionParameters.UserLanguage = CultureInfo.CurrentUICulture.Name;
 
             // Runs on every hit; if ConfigureSession has not been called yet, the field is still
-            // null and the loop throws.
+            // an empty set and the loop does nothing.
             foreach (var pair in _sessionParameters)
             {
                 // A session key with no mapping throws KeyNotFoundException, and a null mapping
