@@ -1,5 +1,6 @@
 // Small stand-in for the Prism.Wpf package, written from its callers in this repo.
 using System;
+using System.Linq.Expressions;
 
 namespace Prism.Commands
 {
@@ -27,6 +28,12 @@ namespace Prism.Commands
         public override void Execute(object parameter)
         {
             _executeMethod();
+        }
+
+        public DelegateCommand ObservesProperty<TProperty>(Expression<Func<TProperty>> propertyExpression)
+        {
+            ObservesPropertyInternal(propertyExpression);
+            return this;
         }
     }
 }

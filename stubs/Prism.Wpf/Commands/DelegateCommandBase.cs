@@ -1,5 +1,7 @@
 // Small stand-in for the Prism.Wpf package, written from its callers in this repo.
 using System;
+using System.ComponentModel;
+using System.Linq.Expressions;
 using System.Threading;
 using System.Windows.Input;
 
@@ -28,6 +30,22 @@ namespace Prism.Commands
             {
                 CanExecuteChanged?.Invoke(this, EventArgs.Empty);
             }
+        }
+
+        /// <summary>
+        /// Raises CanExecuteChanged whenever the owner of the given property reports that it changed.
+        /// </summary>
+        protected void ObservesPropertyInternal<TProperty>(Expression<Func<TProperty>> propertyExpression)
+        {
+            var memberExpression = (MemberExpression)propertyExpression.Body;
+            var owner = (INotifyPropertyChanged)Expression.Lambda<Func<object>>(memberExpression.Expression).Compile()();
+            owner.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == memberExpression.Member.Name)
+                {
+                    RaiseCanExecuteChanged();
+                }
+            };
         }
     }
 }

@@ -1,5 +1,6 @@
 // Small stand-in for the Prism.Wpf package, written from its callers in this repo.
 using System;
+using System.Linq.Expressions;
 
 namespace Prism.Commands
 {
@@ -32,6 +33,12 @@ namespace Prism.Commands
         private static T ToT(object parameter)
         {
             return parameter == null ? default(T) : (T)parameter;
+        }
+
+        public DelegateCommand<T> ObservesProperty<TProperty>(Expression<Func<TProperty>> propertyExpression)
+        {
+            ObservesPropertyInternal(propertyExpression);
+            return this;
         }
     }
 }

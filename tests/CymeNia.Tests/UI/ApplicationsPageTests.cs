@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using CymeNia.Common.RegistryManagement;
+using CymeNia.Tests.Support;
 using CymeNia.UniversalInstaller.Foundation.Interfaces;
 using CymeNia.UniversalInstaller.Resources;
 using CymeNia.UniversalInstaller.UI;
@@ -94,6 +96,35 @@ namespace CymeNia.Tests.UI
             Assert.Equal(new[] { "Install Application Connector", "Install Application Time Tracker" }, _services.Tracked.Skip(1).Take(2));
             // The list is loaded again after the installation dialog closes.
             Assert.DoesNotContain(timeTracker, page.Applications);
+        }
+
+        [Fact]
+        public async Task UninstalledApplicationDisablesItsUninstallAndModifyCommands()
+        {
+            // What the Connector's setup leaves: its folder with both programs and the registry key.
+            const string connectorKey = @"SOFTWARE\CymeNia\CymeNia Connector";
+            var folder = TestEnvironment.CreateTemporaryFolder();
+            Directory.CreateDirectory(Path.Combine(folder, "Manager"));
+            File.WriteAllText(Path.Combine(folder, "CymeNia.BLC.exe"), string.Empty);
+            File.WriteAllText(Path.Combine(folder, "Manager", "CymeNia.BLC.Manager.exe"), string.Empty);
+            var registryEditor = _services.Resolve<IRegistryEditor>();
+            registryEditor.SetRegistryValue(connectorKey, "Path", folder);
+            registryEditor.SetRegistryValue(connectorKey, "Version", "5.1.0");
+            var connector = (await OpenPageAsync()).Applications.Single(a => a.Name == "Connector");
+            Assert.True(connector.UninstallCommand.CanExecute(null) && connector.ModifyCommand.CanExecute(null));
+            var requeried = new List<string>();
+            connector.UninstallCommand.CanExecuteChanged += (sender, e) => requeried.Add("Uninstall");
+            connector.ModifyCommand.CanExecuteChanged += (sender, e) => requeried.Add("Modify");
+
+            // The uninstall dialog stands in for the uninstaller, which removes the key.
+            registryEditor.DeleteRegistryKey(connectorKey);
+            _services.Dialogs.Answers.Enqueue(ConfirmationResult.Confirmed);
+            connector.UninstallCommand.Execute(null);
+            await UiServices.WaitUntil(() => requeried.Count == 2);
+
+            Assert.Equal(new[] { UniversalInstallerViews.ConfirmationDialogView, UniversalInstallerViews.UninstallDialogView }, _services.Dialogs.Shown.Select(d => d.Name));
+            Assert.Equal(new[] { "Uninstall", "Modify" }, requeried);
+            Assert.False(connector.UninstallCommand.CanExecute(null) || connector.ModifyCommand.CanExecute(null));
         }
 
         [Fact]

@@ -107,12 +107,11 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.Entities
             LearnMoreUri = GetApplicationLearnMoreUri(applicationController.SupportedApplication);
             UpdateVersions();
 
-            // The CanExecute predicates are evaluated by the command, so the UI may need the
-            // commands re-queried after UpdateVersions changes IsInstalled or AllowToModify.
-            UninstallCommand = new DelegateCommand(Uninstall, () => IsInstalled);
+            // Uninstall and Modify are re-queried when UpdateVersions changes IsInstalled or AllowToModify.
+            UninstallCommand = new DelegateCommand(Uninstall, () => IsInstalled).ObservesProperty(() => IsInstalled);
             AddToInstallationCommand = new DelegateCommand(() => IsMarkedToInstall = true);
             RemoveFromInstallationCommand = new DelegateCommand(() => IsMarkedToInstall = false);
-            ModifyCommand = new DelegateCommand<ModifyApplicationParameter>(Modify, modifyAppParam => AllowToModify);
+            ModifyCommand = new DelegateCommand<ModifyApplicationParameter>(Modify, modifyAppParam => AllowToModify).ObservesProperty(() => AllowToModify);
             LearnMoreCommand = new DelegateCommand(LearnMore, () => LearnMoreUri != null);
         }
 
