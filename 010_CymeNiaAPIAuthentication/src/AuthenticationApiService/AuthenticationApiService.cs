@@ -128,9 +128,16 @@ namespace CymeNia.API.Authentication.AuthenticationApiService
                         return AuthenticationResponse.CreateUnsuccessful(isNetworkError: false, isInvalidCredentialsError: false);
                     }
                     
-                    // Reads the claims of the id token here. The userinfo endpoint is not called
-                    // on refresh.
-                    var claims = ParseClaims(tokenResponse.IdToken);
+                    // Reads the claims of the id token here. Without one, it asks the userinfo
+                    // endpoint using the new access token.
+                    var claims = !string.IsNullOrEmpty(tokenResponse.IdToken)
+                        ? ParseClaims(tokenResponse.IdToken)
+                        : await GetClaimsAsync(httpClient, tokenResponse.AccessToken);
+
+                    if (claims == null)
+                    {
+                        return AuthenticationResponse.CreateUnsuccessful(isNetworkError: false, isInvalidCredentialsError: false);
+                    }
                     
                     // Example: expires_in of 3600 with a 2-second request gives a stored lifetime
                     // of 3598 seconds.
