@@ -104,8 +104,8 @@ namespace CymeNia.API.Authentication.UserSession
                     return GetUserCredentialsResult;
                 }
 
-                // A failed refresh has already tried the restorers and raised SessionExpired
-                // before this result is mapped.
+                // A failed refresh has already tried the restorers and, unless it failed with a
+                // network error, raised SessionExpired before this result is mapped.
                 var response = await TryRefreshAccessTokenAsync();
 
                 return response.IsSuccessful
@@ -134,13 +134,18 @@ namespace CymeNia.API.Authentication.UserSession
                 if (!response.IsSuccessful)
                 {
                     // On failure the stored tokens stay unchanged unless a restorer succeeds. If
-                    // no restorers are registered, the result is a plain unsuccessful response.
-                    response = await TryRestoreRefreshTokenAsync();
-                    if (!response.IsSuccessful)
+                    // none succeeds, a network error is returned as received and keeps the session.
+                    var restoredResponse = await TryRestoreRefreshTokenAsync();
+                    if (restoredResponse.IsSuccessful)
                     {
-                        SessionExpired.RaiseEvent(this);
+                        return restoredResponse;
                     }
-                    return response;
+                    if (response.IsNetworkError)
+                    {
+                        return response;
+                    }
+                    SessionExpired.RaiseEvent(this);
+                    return restoredResponse;
                 }
 
                 RefreshSessionInfo(response);

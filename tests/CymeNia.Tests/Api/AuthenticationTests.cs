@@ -81,7 +81,7 @@ namespace CymeNia.Tests.Api
         }
 
         [Fact]
-        public async Task RefusedRefreshExpiresTheSession()
+        public async Task RefusedRefreshExpiresTheSessionAndANetworkErrorKeepsIt()
         {
             using (ApiServer.Start())
             {
@@ -100,6 +100,14 @@ namespace CymeNia.Tests.Api
                 Assert.Empty(credentials.AccessToken);
                 Assert.Equal(1, expired);
             }
+
+            // The server is gone: the refresh fails with a network error, which is no reason to
+            // end the session.
+            var unreachable = new ApiSessionService(CreateService());
+            unreachable.SessionExpired += (sender, e) => Assert.Fail("The session must not expire.");
+            unreachable.SetCredentials("access", "refresh", TimeSpan.Zero);
+
+            Assert.Equal(GetUserCredentialsStatus.NetworkError, (await unreachable.GetUserCredentialsAsync()).Status);
         }
     }
 }
