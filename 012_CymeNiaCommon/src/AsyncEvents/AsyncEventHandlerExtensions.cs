@@ -12,6 +12,8 @@ namespace CymeNia.Common.AsyncEvents
         /// </summary>
         public static async Task RaiseEventAsync<TEventArgs>(this AsyncEventHandler<TEventArgs> asyncEventHandler, object sender, TEventArgs eventArgs) where TEventArgs : EventArgs
         {
+            if (asyncEventHandler == null)
+                return;
             await Task.WhenAll(asyncEventHandler.GetInvocationList().Cast<AsyncEventHandler<TEventArgs>>().Select(callback => callback(sender, eventArgs)));
         }
     }
