@@ -23,7 +23,7 @@ namespace CymeNia.Common.CertificateManagement
                                                                              StoreLocation storeLocation)
         {
             var store = new X509Store(storeName, storeLocation);
-            store.Open(OpenFlags.ReadWrite);
+            store.Open(OpenFlags.ReadOnly);
             // ToList takes the matching certificates before Close, so the returned collection does
             // not depend on the open store.
             var certificates = store.Certificates.Cast<X509Certificate2>().Where(predicate).ToList();
