@@ -164,11 +164,20 @@ namespace CymeNia.Common.DownloadManagement
 
         private void CleanUpIfExpired(string cacheFilePath)
         {
-            var downloadCacheEntry = _fileManager.ReadAllText(cacheFilePath);
-            var cachedEntry = _jsonSerializer.Deserialize<DownloadCacheEntry>(downloadCacheEntry);
+            DownloadCacheEntry cachedEntry;
+            try
+            {
+                var downloadCacheEntry = _fileManager.ReadAllText(cacheFilePath);
+                cachedEntry = _jsonSerializer.Deserialize<DownloadCacheEntry>(downloadCacheEntry);
+            }
+            catch (Exception ex)
+            {
+                LoggerContext.Current.LogWarning($"Could not read download cache entry: {cacheFilePath}", ex);
+                return;
+            }
             // An entry is kept while its age since last access is below the expiration. At or
             // above it, the entry is removed.
-            if (cachedEntry.LivingTime < _downloadCacheExpiration)
+            if (cachedEntry == null || cachedEntry.LivingTime < _downloadCacheExpiration)
             {
                 return;
             }
