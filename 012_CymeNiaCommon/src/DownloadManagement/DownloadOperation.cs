@@ -338,7 +338,7 @@ namespace CymeNia.Common.DownloadManagement
 
             // FileShare.None keeps other writers off the file for the whole transfer. Seeking to
             // the end below makes every write append to what is already on disk.
-            using (var downloadFileStream = new FileStream(destinationFilePath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None))
+            using (var downloadFileStream = new FileStream(destinationFilePath, isFilePartlyDownloaded ? FileMode.OpenOrCreate : FileMode.Create, FileAccess.Write, FileShare.None))
             using (var notifyingDownloadFileStream = new NotifyingStream(downloadFileStream))
             {
                 try
