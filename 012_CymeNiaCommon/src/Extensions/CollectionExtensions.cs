@@ -186,7 +186,7 @@ namespace CymeNia.Common.Extensions
 
         /// <summary>
         /// Moves each item to its index in the ordered sequence. The position lookup uses the
-        /// collection's own equality, while the comparer only decides whether a move is needed.
+        /// comparer, which also decides whether a move is needed.
         /// </summary>
         private static void Sort<T>(this ObservableCollection<T> collection, IEnumerable<T> orderedCollection, IEqualityComparer<T> comparer)
         {
@@ -194,7 +194,7 @@ namespace CymeNia.Common.Extensions
             for (var i = 0; i < sortedItems.Length; i++)
             {
                 var item = sortedItems[i];
-                var oldIndex = collection.IndexOf(item);
+                var oldIndex = IndexOf(collection, x => comparer.Equals(x, item));
                 if (i != oldIndex && !comparer.Equals(item, collection[i]))
                 {
                     collection.Move(oldIndex, i);
