@@ -40,6 +40,8 @@ namespace CymeNia.Common.InternetUtilities
         private bool? _isNetworkAvailable;
         private bool _isRefreshingAvailability;
         private Task<bool> _checkIfAnyAddressAvailableTask;
+        private int _checkVersion;
+        private int _appliedCheckVersion;
 
         #endregion
 
@@ -105,11 +107,37 @@ namespace CymeNia.Common.InternetUtilities
         {
             // Callers arriving while a check is pending await the same task instead of starting
             // another. Clearing the field afterwards makes the next call run a fresh check.
-            var isAvailable = await (_checkIfAnyAddressAvailableTask ?? (_checkIfAnyAddressAvailableTask = CheckIfAnyAddressAvailableAsync()));
-            _checkIfAnyAddressAvailableTask = null;
+            Task<bool> checkTask;
+            int checkVersion;
+            lock (_refreshInternetAvailabilityLocker)
+            {
+                if (_checkIfAnyAddressAvailableTask == null)
+                {
+                    _checkIfAnyAddressAvailableTask = CheckIfAnyAddressAvailableAsync();
+                    _checkVersion++;
+                }
+
+                checkTask = _checkIfAnyAddressAvailableTask;
+                checkVersion = _checkVersion;
+            }
+
+            var isAvailable = await checkTask;
 
             lock (_refreshInternetAvailabilityLocker)
             {
+                if (_checkIfAnyAddressAvailableTask == checkTask)
+                {
+                    _checkIfAnyAddressAvailableTask = null;
+                }
+
+                // A result older than one already applied is returned but not applied.
+                if (checkVersion < _appliedCheckVersion)
+                {
+                    return isAvailable;
+                }
+
+                _appliedCheckVersion = checkVersion;
+
                 // The first result always raises the event. Later results raise it only when the
                 // state flips.
                 if (_isNetworkAvailable == null || _isNetworkAvailable != isAvailable)
