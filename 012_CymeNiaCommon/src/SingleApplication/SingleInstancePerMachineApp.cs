@@ -50,7 +50,7 @@ namespace CymeNia.Common.SingleApplication
         {
             if (_registeredWaitHandle != null && _singleInstancePerMachineSemaphore !=null)
             {
-                _registeredWaitHandle.Unregister(_singleInstancePerMachineSemaphore);
+                _registeredWaitHandle.Unregister(null);
                 _registeredWaitHandle = null;
             }
 
