@@ -28,9 +28,9 @@ namespace CymeNia.Common.SystemUtilities
                         startupClass.Properties["CreateFlags"].Value = DetachedProcessFlag;
 
                         var inParameters = processClass.GetMethodParameters("Create");
-                        // The path is not quoted, so a path with spaces splits; with null
+                        // The path is quoted so a path with spaces stays whole; with null
                         // arguments a trailing space is sent.
-                        inParameters["CommandLine"] = path + " " + arguments;
+                        inParameters["CommandLine"] = "\"" + path + "\" " + arguments;
                         inParameters["ProcessStartupInformation"] = startupClass;
 
                         var outParameters = processClass.InvokeMethod("Create", inParameters, null);
