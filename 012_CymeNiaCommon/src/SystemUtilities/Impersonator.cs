@@ -15,8 +15,8 @@ namespace CymeNia.Common.SystemUtilities
         private static readonly IntPtr WtsCurrentServerHandle = IntPtr.Zero;
 
         /// <summary>
-        /// The caller must dispose the result to revert; the duplicated token handle is not closed
-        /// here.
+        /// The caller must dispose the result to revert; the duplicated token handle is closed
+        /// here once impersonation has taken its own copy.
         /// </summary>
         public IDisposable ImpersonateAsCurrentUser()
         {
@@ -28,7 +28,14 @@ namespace CymeNia.Common.SystemUtilities
                 throw new InvalidOperationException("Not enough permissions for impersonation");
             }
 
-            return WindowsIdentity.Impersonate(tokenHandle);
+            try
+            {
+                return WindowsIdentity.Impersonate(tokenHandle);
+            }
+            finally
+            {
+                CloseHandle(tokenHandle);
+            }
         }
 
         /// <summary>
@@ -62,6 +69,8 @@ namespace CymeNia.Common.SystemUtilities
                         activeSessionId = si.SessionID;
                     }
                 }
+
+                WTSFreeMemory(pSessionInfo);
             }
 
             if (activeSessionId == InvalidSessionId)
@@ -137,6 +146,9 @@ namespace CymeNia.Common.SystemUtilities
             [MarshalAs(UnmanagedType.U4)] int version,
             ref IntPtr ppSessionInfo,
             [MarshalAs(UnmanagedType.U4)] ref int pCount);
+
+        [DllImport("wtsapi32.dll")]
+        private static extern void WTSFreeMemory(IntPtr pMemory);
         #pragma warning restore S807 // P/Invocation signature mismatch
         #pragma warning restore CA1401 // P/Invokes should not be visible
 
