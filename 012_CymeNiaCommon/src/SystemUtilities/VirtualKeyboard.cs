@@ -164,7 +164,11 @@ namespace CymeNia.Common.SystemUtilities
 
 			try
 			{
-				var keyboardWindowHandle = await GetKeyboardWindowHandleAsync(GetKeyboardWindowHandleLegacy);
+				var keyboardWindowHandle = await GetKeyboardWindowHandleAsync(() =>
+				{
+					var legacyHandle = GetKeyboardWindowHandleLegacy();
+					return legacyHandle != IntPtr.Zero ? legacyHandle : GetKeyboardWindowHandle1709();
+				});
 				NativeMethods.PostMessage(keyboardWindowHandle, WmSysCommand, ScClose, 0);
 
 				// Restores the window and raises Hidden without waiting for the keyboard to close.
@@ -443,6 +447,12 @@ namespace CymeNia.Common.SystemUtilities
 			using (var hkcu = Registry.CurrentUser)
 			using (var tabTipKey = hkcu.OpenSubKey(TabTipRegistryPath, true))
 			{
+				if (tabTipKey == null)
+				{
+					value = -1;
+					return false;
+				}
+
 				var rawValue = tabTipKey.GetValue(name);
 				var doesValueExist = rawValue != null;
 				// The unboxing cast requires the value to be stored as a DWORD.
@@ -457,7 +467,7 @@ namespace CymeNia.Common.SystemUtilities
 		static void SetTabTipRegistryValue(string name, object value)
 		{
 			using (var hkcu = Registry.CurrentUser)
-			using (var tabTipKey = hkcu.OpenSubKey(TabTipRegistryPath, true))
+			using (var tabTipKey = hkcu.CreateSubKey(TabTipRegistryPath))
 			{
 				tabTipKey.SetValue(name, value);
 			}
