@@ -42,6 +42,7 @@ namespace CymeNia.Common.Threading
         public Task WaitOneAsync()
         {
             _manualResetEvent.Reset();
+            Interlocked.Exchange(ref _isReleased, 0);
             return Task
                 .Factory
                 .StartNew(Wait, TaskCreationOptions.LongRunning);
@@ -59,6 +60,10 @@ namespace CymeNia.Common.Threading
         public void Dispose()
         {
             _isDisposed = true;
+            if (Interlocked.Exchange(ref _isReleased, 1) == 0)
+            {
+                _manualResetEvent.Set();
+            }
             _manualResetEvent.Dispose();
             _mutex.Dispose();
         }
@@ -86,6 +91,7 @@ namespace CymeNia.Common.Threading
             catch (AbandonedMutexException)
             {
                 // On close of app without a waiting token.
+                _manualResetEvent.WaitOne();
             }
             finally
             {
