@@ -37,6 +37,7 @@ namespace CymeNia.Tests.Common
         {
             Assert.True(EmailValidator.IsValid("support@cymenia.example"));
             Assert.False(EmailValidator.IsValid("support@"));
+            Assert.False(EmailValidator.IsValid("support@cymenia.example and more"));
             Assert.False(EmailValidator.IsValid(" "));
         }
     }
