@@ -164,13 +164,10 @@ namespace CymeNia.Common.WindowsManager
 
         private static void FlashWindow(IntPtr windowHandle, int times)
         {
-            // The flags combine to 3 | 4 = 7: flash the caption and taskbar button, using the
-            // timer flag.
-            const uint flashWAll = FlashWAll | FlashWTimer;
             FLASHWINFO flashWInfo = new FLASHWINFO
             {
                 hwnd = windowHandle, // The "handle" to the window to be flashed.
-                dwFlags = flashWAll, // The flash status. Flash the taskbar button and caption.
+                dwFlags = FlashWAll, // The flash status. Flash the taskbar button and caption.
                 uCount = Convert.ToUInt32(times), // The number of times to flash the window.
                 dwTimeout = 0, // The rate at which the window is to be flashed, in milliseconds. If Zero, the function uses the default cursor blink rate.
             };
