@@ -9,7 +9,7 @@ namespace CymeNia.Installation.ThirdParty.ThirdPartyInstalledCheck.Checkers
         public bool CheckIfThirdPartyInstalled()
         {
             var envProgramFiles = Environment.GetEnvironmentVariable("ProgramW6432");
-            var envProgramFilesX86 = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
+            var envProgramFilesX86 = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86);
 
             const string pathAfterProgramFiles = @"DYMO\DYMO Label Software\DLS.exe";
 
