@@ -244,8 +244,8 @@ namespace CymeNia.Tests.Installation
             Environment.SetEnvironmentVariable("ProgramW6432", programFiles);
             try
             {
-                var uninstaller = Path.Combine(programFiles, @"InstallShield Installation Information\{DB558240-A8C4-45C0-93DE-C6465DF32C6D}\setup.exe");
-                Directory.CreateDirectory(Path.Combine(programFiles, "InstallShield Installation Information", "{DB558240-A8C4-45C0-93DE-C6465DF32C6D}"));
+                var uninstaller = Path.Combine(programFiles, @"InstallShield Installation Information\{A1C39396-3FEA-4C9B-B48E-E874420EF9CB}\setup.exe");
+                Directory.CreateDirectory(Path.Combine(programFiles, "InstallShield Installation Information", "{A1C39396-3FEA-4C9B-B48E-E874420EF9CB}"));
                 File.WriteAllText(uninstaller, string.Empty);
                 _registryEditor.CreateRegistryKey(MotorolaKey, RegistryHive.LocalMachine, true);
                 string responseFile = null;

@@ -85,8 +85,8 @@ namespace CymeNia.Installation.ThirdParty.Uninstallation.ThirdPartyUninstallerCo
 
             const string pathAfterProgramFiles = @"InstallShield Installation Information\{{{0}}}\setup.exe";
 
-            var pathProgramFiles = envProgramFiles != null ? Path.Combine(envProgramFiles, string.Format(pathAfterProgramFiles, ProductCodeX86)) : null;
-            var pathProgramFilesX86 = Path.Combine(envProgramFilesX86, string.Format(pathAfterProgramFiles, ProductCodeX64));
+            var pathProgramFiles = envProgramFiles != null ? Path.Combine(envProgramFiles, string.Format(pathAfterProgramFiles, ProductCodeX64)) : null;
+            var pathProgramFilesX86 = Path.Combine(envProgramFilesX86, string.Format(pathAfterProgramFiles, ProductCodeX86));
 
             if (!_fileManager.FileExists(pathProgramFiles))
             {

@@ -88,7 +88,7 @@ namespace CymeNia.Tests.Foundation.Services
             try
             {
                 // The vendors' uninstallers where their setups leave them.
-                foreach (var uninstaller in new[] { @"EPSON\EPSON Advanced Printer Driver 5\TM-T20\setup.exe", @"InstallShield Installation Information\{DB558240-A8C4-45C0-93DE-C6465DF32C6D}\setup.exe" })
+                foreach (var uninstaller in new[] { @"EPSON\EPSON Advanced Printer Driver 5\TM-T20\setup.exe", @"InstallShield Installation Information\{A1C39396-3FEA-4C9B-B48E-E874420EF9CB}\setup.exe" })
                 {
                     Directory.CreateDirectory(Path.Combine(programFiles, Path.GetDirectoryName(uninstaller.Replace('\\', Path.DirectorySeparatorChar))));
                     File.WriteAllText(Path.Combine(programFiles, uninstaller), string.Empty);
