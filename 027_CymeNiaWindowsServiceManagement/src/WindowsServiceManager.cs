@@ -103,9 +103,9 @@ namespace CymeNia.WindowsServiceManagement
 
                 return true;
             }
-            catch (InstallException ex)
+            catch (InvalidOperationException ex)
             {
-                var win32Exception = ex.InnerException as Win32Exception;
+                var win32Exception = ex.GetBaseException() as Win32Exception;
                 // 1060 = service doesnt exist.
                 return win32Exception?.NativeErrorCode == 1060;
             }
