@@ -41,8 +41,19 @@ namespace CymeNia.Wpf.Behaviors
             behavior.UpdateBlackoutDates();
         }
 
+        protected override void OnAttached()
+        {
+            base.OnAttached();
+            UpdateBlackoutDates();
+        }
+
         private void UpdateBlackoutDates()
         {
+            if (AssociatedObject == null)
+            {
+                return;
+            }
+
             // When both ends are unset, the existing blackout dates are left untouched rather than
             // cleared.
             if (StartBlackOutDateTime == default(DateTime) && EndBlackOutDateTime == default(DateTime))
