@@ -52,11 +52,17 @@ namespace CymeNia.Wpf.Behaviors
             ((DatePickerBlackoutDatesBehavour)d).UpdateBlackoutDates();
         }
 
+        protected override void OnAttached()
+        {
+            base.OnAttached();
+            UpdateBlackoutDates();
+        }
+
         private void UpdateBlackoutDates()
         {
             // With both bounds at default, nothing is changed and any earlier blackout range stays
             // in place.
-            if (StartBlackOutDateTime == default(DateTime) && EndBlackOutDateTime == default(DateTime))
+            if (AssociatedObject == null || (StartBlackOutDateTime == default(DateTime) && EndBlackOutDateTime == default(DateTime)))
             {
                 return;
             }
