@@ -59,8 +59,19 @@ namespace CymeNia.Wpf.Behaviors
             self.UpdateBlackoutDates();
         }
 
+        protected override void OnAttached()
+        {
+            base.OnAttached();
+            UpdateBlackoutDates();
+        }
+
         private void UpdateBlackoutDates()
         {
+            if (AssociatedObject == null)
+            {
+                return;
+            }
+
             // Clearing first stops ranges from an earlier start or end from piling up when a bound
             // moves.
             AssociatedObject.BlackoutDates.Clear();
