@@ -95,8 +95,9 @@ namespace CymeNia.Wpf.Behaviors
         }
 
         /// <summary>
-        /// Accepts exactly one path whose extension is listed in FileExtensions, ignoring case. The
-        /// extension includes the dot, so entries must look like ".pdf". For example,
+        /// Accepts exactly one path whose extension is listed in FileExtensions, ignoring case, or
+        /// any extension when FileExtensions is not set. The extension includes the dot, so entries
+        /// must look like ".pdf". For example,
         /// "C:\Docs\Report.PDF" gives ".PDF", which matches ".pdf".
         /// </summary>
         private bool CheckIfDropAllowed(IReadOnlyList<string> draggableItems)
@@ -107,7 +108,7 @@ namespace CymeNia.Wpf.Behaviors
                 // GetExtension returns null only for a null path.
                 var extension = System.IO.Path.GetExtension(sourcePath);
 
-                if (extension != null && FileExtensions.Contains(extension, StringComparer.OrdinalIgnoreCase))
+                if (extension != null && (FileExtensions == null || FileExtensions.Contains(extension, StringComparer.OrdinalIgnoreCase)))
                 {
                     return true;
                 }
