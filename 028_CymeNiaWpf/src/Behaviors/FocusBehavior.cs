@@ -47,7 +47,7 @@ public sealed class FocusBehavior : Behavior<FrameworkElement>
     private void CheckFocus()
     {
         // Setting false never moves focus away; it only records the state.
-        if (IsFocused)
+        if (IsFocused && AssociatedObject != null)
         {
             AssociatedObject.Focus();
         }
