@@ -95,7 +95,7 @@ namespace CymeNia.Wpf.Behaviors
 
                 // A null Date leaves the current text in place. Clearing the field relies on the
                 // user having already emptied it.
-                if (value != null)
+                if (value != null && AssociatedObject != null)
                 {
                     AssociatedObject.Text = DateTimeFormatter.Format(value.Value, DateFormat, true);
                 }
@@ -149,6 +149,11 @@ namespace CymeNia.Wpf.Behaviors
             AssociatedObject.PreviewMouseUp += AssociatedObjectOnPreviewMouseUp;
             AssociatedObject.PreviewKeyDown += AssociatedObjectOnPreviewKeyDown;
             AssociatedObject.PreviewLostKeyboardFocus += AssociatedObjectOnPreviewLostKeyboardFocus;
+
+            if (Date != null)
+            {
+                AssociatedObject.Text = DateTimeFormatter.Format(Date.Value, DateFormat, true);
+            }
         }
 
         /// <summary>
