@@ -114,7 +114,7 @@ public sealed class TrimmedRunBehavior : Behavior<Run>
         var otherRuns = GetOtherRuns();
         // The budget subtracts the ellipsis and all sibling text. For example, MaxTextBlockLength
         // 30 with 10 sibling characters leaves 30 - 3 - 10 = 17.
-        var maxLength = MaxTextBlockLength - Trimmer.Length - otherRuns.Where(r => r.Text != null).Sum(r => r.Text.Length);
+        var maxLength = Math.Max(0, MaxTextBlockLength - Trimmer.Length - otherRuns.Where(r => r.Text != null).Sum(r => r.Text.Length));
 
         var isTrimmed = false;
         if (text.Length > maxLength)
