@@ -520,6 +520,11 @@ namespace CymeNia.Wpf.Controls
 
         private IEnumerable FilterItemsSource(IEnumerable itemsSource, string filter)
         {
+            if (itemsSource == null)
+            {
+                return new List<object>();
+            }
+
             if (string.IsNullOrEmpty(filter))
             {
                 return itemsSource;
@@ -536,8 +541,8 @@ namespace CymeNia.Wpf.Controls
         private static void OnItemsSourcePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var instance = (AutoCompleteDropDown)d;
-            // Throws if ItemsSource is set to null, because Cast is called on it directly.
-            instance._selectorItems.Merge(instance.ItemsSource.Cast<object>().ToList());
+            // A null ItemsSource empties the selector items.
+            instance._selectorItems.Merge(instance.ItemsSource?.Cast<object>().ToList() ?? new List<object>());
         }
 
         private static void OnSelectedItemPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -624,7 +629,7 @@ namespace CymeNia.Wpf.Controls
                 var text = this._textBoxPart?.Text;
                 // With ShouldUpdateTextOnLostFocus off, the first source item becomes selected,
                 // then the typed text is put back over the text that selection produced.
-                this.SelectedItem = this.ItemsSource.Cast<object>().FirstOrDefault();
+                this.SelectedItem = this.ItemsSource?.Cast<object>().FirstOrDefault();
                 this.Text = text; // source updates after selecting TextBox in View
             }
         }
