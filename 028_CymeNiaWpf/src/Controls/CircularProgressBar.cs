@@ -28,13 +28,13 @@ namespace CymeNia.Wpf.Controls
         /// Using a DependencyProperty as the backing store for MinimumValue.  This enables animation, styling, binding, etc...
         /// </summary>
         public static readonly DependencyProperty MinimumValueProperty =
-            DependencyProperty.Register("MinimumValue", typeof(double), typeof(CircularProgressBar), new FrameworkPropertyMetadata(0.0));
+            DependencyProperty.Register("MinimumValue", typeof(double), typeof(CircularProgressBar), new FrameworkPropertyMetadata(0.0, OnValueChanged));
 
         /// <summary>
         /// Using a DependencyProperty as the backing store for MaximumValue.  This enables animation, styling, binding, etc...
         /// </summary>
         public static readonly DependencyProperty MaximumValueProperty =
-            DependencyProperty.Register("MaximumValue", typeof(double), typeof(CircularProgressBar), new FrameworkPropertyMetadata(0.0));
+            DependencyProperty.Register("MaximumValue", typeof(double), typeof(CircularProgressBar), new FrameworkPropertyMetadata(0.0, OnValueChanged));
 
         /// <summary>
         /// Using a DependencyProperty as the backing store for Value.  This enables animation, styling, binding, etc...
@@ -145,11 +145,15 @@ namespace CymeNia.Wpf.Controls
             // the small one, so the two flags are always opposite.
             var isLargeArc = angle > Math.PI;
 
-            // A full turn ends exactly at the start point, where an arc draws nothing, so the end
-            // is nudged slightly aside.
+            // A full or empty turn ends exactly at the start point, where an arc draws nothing, so
+            // the end is nudged slightly aside.
             if (this.Value == this.MaximumValue)
             {
                 x -= 0.00001;
+            }
+            else if (this.Value == this.MinimumValue)
+            {
+                x += 0.00001;
             }
 
             this._progressArcSegment.IsLargeArc = isLargeArc;
