@@ -86,13 +86,13 @@ namespace CymeNia.Wpf.Controls
 
         private void BackButtonOnClick(object sender, RoutedEventArgs e)
         {
-            _uniformWrapPanel.PageLeft();
+            _uniformWrapPanel?.PageLeft();
             e.Handled = true;
         }
 
         private void ForwardButtonOnClick(object sender, RoutedEventArgs e)
         {
-            _uniformWrapPanel.PageRight();
+            _uniformWrapPanel?.PageRight();
             e.Handled = true;
         }
 
