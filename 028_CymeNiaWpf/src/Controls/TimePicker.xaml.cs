@@ -314,8 +314,8 @@ namespace CymeNia.Wpf.Controls
             SetNormalState();
             if (string.IsNullOrWhiteSpace(inputTimeText))
             {
-                // Empty or whitespace text clears the text and all grid selection, but leaves
-                // SelectedTime as it was.
+                // Empty or whitespace text clears the text, all grid selection and SelectedTime.
+                SelectedTime = null;
                 SetNewTime(null);
                 return;
             }
