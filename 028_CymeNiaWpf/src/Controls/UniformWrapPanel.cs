@@ -239,9 +239,9 @@ namespace CymeNia.Wpf.Controls
                 ArrangeRow(yOffset, rowHeight, start, internalChildren.Count);
             }
 
-            // The last row starts at yOffset, so the largest offset is one row less; two rows of
-            // height 100 give 0.
-            _maximumOffset = yOffset - rowHeight;
+            // The last row ends one row below yOffset, so the largest offset is that less one page;
+            // two rows of height 100 with one row per page give 100.
+            _maximumOffset = yOffset + rowHeight - arrangeBounds.Height;
             return arrangeBounds;
         }
 
