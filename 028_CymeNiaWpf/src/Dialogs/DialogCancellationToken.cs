@@ -49,7 +49,7 @@ namespace CymeNia.Wpf.Dialogs
 
         private void ExecuteCancelCallbacks()
         {
-            foreach (var cancelCallback in _cancelCallbacks)
+            foreach (var cancelCallback in new List<Action>(_cancelCallbacks))
             {
                 cancelCallback();
             }
