@@ -74,6 +74,7 @@ namespace CymeNia.Wpf.Dialogs
             window.Loaded += windowLoadedHandler;
 
             var forceClose = false;
+            var isClosed = false;
             IDisposable cancelRegistrationToken = null;
             CancelEventHandler windowClosingHandler = SubscribeToClosing(window, e =>
             {
@@ -120,6 +121,7 @@ namespace CymeNia.Wpf.Dialogs
                 dialogViewModel.OnClosed();
                 DialogViewOnClosed(dialogView);
 
+                isClosed = true;
                 _activeDialogs.Remove(dialogInfo);
                 // The overlay stays while another dialog of the same owner still owns it.
                 if (!_activeDialogs.Any(di => di.ShouldShowOverlay && Equals(di.Window.Owner, window.Owner)))
@@ -141,6 +143,11 @@ namespace CymeNia.Wpf.Dialogs
             // Runs before overlay and show, so the view model may call closeDialog early. Closing
             // a window that was never shown is then possible.
             dialogViewModel.OnShowing(showingParameter, closeDialog, shell);
+
+            if (isClosed)
+            {
+                return showDialogCompletionSource.Task;
+            }
 
             if (shouldShowOverlay)
             {
@@ -200,6 +207,7 @@ namespace CymeNia.Wpf.Dialogs
             window.Loaded += windowLoadedHandler;
 
             var forceClose = false;
+            var isClosed = false;
             IDisposable cancelRegistrationToken = null;
             CancelEventHandler windowClosingHandler = SubscribeToClosing(window, e =>
             {
@@ -241,6 +249,7 @@ namespace CymeNia.Wpf.Dialogs
                 dialogViewModel.OnClosed();
                 DialogViewOnClosed(dialogView);
 
+                isClosed = true;
                 _activeDialogs.Remove(dialogInfo);
                 if (!_activeDialogs.Any(di => di.ShouldShowOverlay && Equals(di.Window.Owner, window.Owner)))
                 {
@@ -262,6 +271,11 @@ namespace CymeNia.Wpf.Dialogs
 
             var shell = new ShellAdapter(window, allowCloseWindow: true);
             dialogViewModel.OnShowing(showingParameter, closeDialog, shell);
+
+            if (isClosed)
+            {
+                return showDialogCompletionSource.Task;
+            }
 
             if (shouldShowOverlay)
             {
