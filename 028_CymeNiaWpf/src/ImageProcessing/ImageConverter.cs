@@ -90,8 +90,8 @@ namespace CymeNia.Wpf.ImageProcessing
 
                     // Truncation can give 0 for very thin images, and Bitmap rejects a zero
                     // dimension.
-                    var nNewWidth = (int)(originalWidth * nRatio);
-                    var nNewHeight = (int)(originalHeight * nRatio);
+                    var nNewWidth = Math.Max(1, (int)(originalWidth * nRatio));
+                    var nNewHeight = Math.Max(1, (int)(originalHeight * nRatio));
 
                     // Draws image
                     using (var newImage = new Bitmap(nNewWidth, nNewHeight))
