@@ -27,8 +27,14 @@ namespace CymeNia.Wpf.Infrastructure
             }
 
             _currentAction = action;
-            await action();
-            _currentAction = null;
+            try
+            {
+                await action();
+            }
+            finally
+            {
+                _currentAction = null;
+            }
             var nextAction = _nextAction;
             _nextAction = null;
             if (nextAction != null)
