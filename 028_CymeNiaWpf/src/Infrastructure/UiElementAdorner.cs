@@ -20,6 +20,7 @@ namespace CymeNia.Wpf.Infrastructure
         public UiElementAdorner(UIElement adornedElement, UIElement uiElement) : base(adornedElement)
         {
             _uiElement = uiElement;
+            AddVisualChild(_uiElement);
         }
 
         protected override Size MeasureOverride(Size constraint)
