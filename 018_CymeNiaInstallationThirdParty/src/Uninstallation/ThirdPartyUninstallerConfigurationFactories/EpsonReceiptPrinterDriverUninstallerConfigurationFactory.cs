@@ -44,7 +44,7 @@ namespace CymeNia.Installation.ThirdParty.Uninstallation.ThirdPartyUninstallerCo
         private string GetUninstallerFilePath()
         {
             var envProgramFiles = Environment.GetEnvironmentVariable("ProgramW6432");
-            var envProgramFilesX86 = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
+            var envProgramFilesX86 = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86);
 
             const string pathAfterProgramFiles = @"EPSON\EPSON Advanced Printer Driver 5\TM-T20\setup.exe";
 

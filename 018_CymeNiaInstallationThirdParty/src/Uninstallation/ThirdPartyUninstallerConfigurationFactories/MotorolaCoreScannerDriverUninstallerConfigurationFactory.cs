@@ -81,7 +81,7 @@ namespace CymeNia.Installation.ThirdParty.Uninstallation.ThirdPartyUninstallerCo
         private string GetUninstallerFilePath()
         {
             var envProgramFiles = Environment.GetEnvironmentVariable("ProgramW6432");
-            var envProgramFilesX86 = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
+            var envProgramFilesX86 = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86);
 
             const string pathAfterProgramFiles = @"InstallShield Installation Information\{{{0}}}\setup.exe";
 

@@ -83,8 +83,8 @@ namespace CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfig
         {
             // ProgramW6432 is set only for 64-bit Windows, so this is null on 32-bit systems.
             string programfilesX64Path = Environment.GetEnvironmentVariable("ProgramW6432");
-            // In a 32-bit process on 64-bit Windows this resolves to the x86 Program Files folder.
-            string programfilesX86Path = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
+            // The x86 Program Files folder, also in a 64-bit process on 64-bit Windows.
+            string programfilesX86Path = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86);
 
             string programfilesX64DymoPath = (programfilesX64Path != null ?
                 System.IO.Path.Combine(programfilesX64Path, DymoRelativePath) : null);

@@ -98,7 +98,7 @@ namespace CymeNia.Installation.ThirdParty.Uninstallation.Uninstallers.Behaviors
         private string GetUninstallerFilePath()
         {
             string environmentVariableProgramW6432 = System.Environment.GetEnvironmentVariable("ProgramW6432");
-            string environmentVariableProgramFiles = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ProgramFiles);
+            string environmentVariableProgramFiles = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ProgramFilesX86);
             string relativeFilePath = @"DYMO\DYMO Label Software\Uninstall DYMO Label.exe";
             // ProgramW6432 is unset on 32-bit Windows, so that candidate stays null there.
             string absoluteWow64FilePath = environmentVariableProgramW6432 != null ? Path.Combine(environmentVariableProgramW6432, relativeFilePath) : null;
