@@ -84,7 +84,7 @@ public class ConnectorMonitoringStorage : IConnectorMonitoringStorage
     /// <inheritdoc />
     public void ResetStopReason(ApplicationService applicationService)
     {
-        DeleteRegistryKey(applicationService);
+        DeleteStoredSharedValue(applicationService);
     }
 
     private void StoreSharedValue(ApplicationService applicationService, string value)
@@ -117,10 +117,9 @@ public class ConnectorMonitoringStorage : IConnectorMonitoringStorage
     }
 
     /// <summary>
-    /// Despite the name, only this service's value is deleted; the key stays so the other service's
-    /// record survives.
+    /// Only this service's value is deleted; the key stays so the other service's record survives.
     /// </summary>
-    private void DeleteRegistryKey(ApplicationService applicationService)
+    private void DeleteStoredSharedValue(ApplicationService applicationService)
     {
         // Checking the key first means a reset before anything was ever stored does nothing,
         // rather than asking to delete a value under a key that does not exist.
