@@ -47,11 +47,11 @@ namespace CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfig
 
             // In Full mode the UI argument is empty, so the command line begins with a single
             // space before the defaults.
-            var netFrameworkInstallerNecessaryArguments =
+            var arguments =
                 $"{installationUiArgument} {DefaultArguments}";
 
             return new InstallerConfig(_installerUrl, _thirdPartyInstalledChecker.CheckIfThirdPartyInstalled,
-                netFrameworkInstallerNecessaryArguments);
+                arguments);
         }
 
         public IInstallerBehavior GetInstallerBehavior()

@@ -47,11 +47,11 @@ namespace CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfig
 
             // Full mode contributes an empty argument, which leaves a leading space before the
             // defaults.
-            var netFrameworkInstallerNecessaryArguments =
+            var arguments =
                 $"{installationUiArgument} {DefaultArguments}";
 
             return new InstallerConfig(_installerUrl, _thirdPartyInstalledChecker.CheckIfThirdPartyInstalled,
-                netFrameworkInstallerNecessaryArguments);
+                arguments);
         }
 
         public IInstallerBehavior GetInstallerBehavior()

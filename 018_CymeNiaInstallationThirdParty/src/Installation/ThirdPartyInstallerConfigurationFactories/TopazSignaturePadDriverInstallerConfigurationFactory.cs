@@ -7,7 +7,7 @@ namespace CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfig
 {
     /// <summary>
     /// Builds the install settings for the signature pad driver: one executable run with a single
-    /// silent switch, and no tasks after it.
+    /// silent switch, and no pre-setup actions.
     /// </summary>
     public sealed class TopazSignaturePadDriverInstallerConfigurationFactory : IInstallerConfigurationFactory
     {

@@ -46,11 +46,11 @@ namespace CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfig
             string installationUiArgument = GetInstallationUiModeArgument(_installationUiMode);
 
             // Full mode leaves the UI argument empty, so the command starts with a space.
-            var netFrameworkInstallerNecessaryArguments =
+            var arguments =
                 $"{installationUiArgument} {DefaultArguments}";
 
             return new InstallerConfig(_installerUrl, _thirdPartyInstalledChecker.CheckIfThirdPartyInstalled,
-                netFrameworkInstallerNecessaryArguments);
+                arguments);
         }
 
         public IInstallerBehavior GetInstallerBehavior()

@@ -59,11 +59,11 @@ namespace CymeNia.Installation.ThirdParty.Uninstallation.ThirdPartyUninstallerCo
 
         private async Task<bool> DownloadInstallerAsync()
         {
-            var install = new Uri(_thirdPartyInstallerUrlsConfiguration.Way2CallDialerDriverUrl);
+            var installerUri = new Uri(_thirdPartyInstallerUrlsConfiguration.Way2CallDialerDriverUrl);
 
             _downloadedArchivePath = System.IO.Path.GetTempFileName();
 
-            var downloadOperation = await _fileDownloadManager.CreateDownloadAsync(install, _downloadedArchivePath);
+            var downloadOperation = await _fileDownloadManager.CreateDownloadAsync(installerUri, _downloadedArchivePath);
             if (!downloadOperation.IsSuccessful)
             {
                 return false;

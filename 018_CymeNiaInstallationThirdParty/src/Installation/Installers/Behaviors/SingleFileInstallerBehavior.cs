@@ -29,9 +29,8 @@ namespace CymeNia.Installation.ThirdParty.Installation.Installers.Behaviors
 
         private static string ChangeFileExtension(string filePath, string newExtension)
         {
-            string currentExtension = filePath;
             string newFilePath = Path.ChangeExtension(filePath, newExtension);
-            File.Move(currentExtension, newFilePath);
+            File.Move(filePath, newFilePath);
             return newFilePath;
         }
     }

@@ -9,7 +9,7 @@ namespace CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfig
 {
     /// <summary>
     /// Picks the driver MSI by operating system bitness and runs the uninstall of the obsolete
-    /// driver as a task after the install.
+    /// driver as a pre-setup action.
     /// </summary>
     public sealed class AmbirDs687IdCardScannerDriverInstallerConfigurationFactory : IInstallerConfigurationFactory
     {

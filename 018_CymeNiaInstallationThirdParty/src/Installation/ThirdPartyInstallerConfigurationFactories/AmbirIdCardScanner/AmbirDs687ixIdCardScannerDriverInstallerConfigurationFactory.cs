@@ -7,7 +7,7 @@ namespace CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfig
 {
     /// <summary>
     /// Configures the ixIdCardScanner driver as a single MSI that runs with quiet and no-restart
-    /// switches and has no tasks after it.
+    /// switches and has no pre-setup actions.
     /// </summary>
     public sealed class AmbirDs687ixIdCardScannerDriverInstallerConfigurationFactory : IInstallerConfigurationFactory
     {

@@ -8,7 +8,7 @@ using CymeNia.Installation.ThirdParty.Installation.Installers.Behaviors;
 namespace CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfigurationFactories.DymoLabelPrinter
 {
     /// <summary>
-    /// Configures the label printer driver install. After it, the tasks close programs using the
+    /// Configures the label printer driver install. Before it, the pre-setup actions close programs using the
     /// driver DLL and then install .NET Framework 3.5.
     /// </summary>
     public sealed class DymoLabelPrinterDriverInstallerConfigurationFactory : IInstallerConfigurationFactory
@@ -38,7 +38,7 @@ namespace CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfig
         {
             // The tasks are listed in order: closing the programs comes before the framework
             // install.
-            var postInstallationTasks = new Func<Task<bool>>[]
+            var preSetupActions = new Func<Task<bool>>[]
             {
                 () =>
                 {
@@ -53,7 +53,7 @@ namespace CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfig
 
             // The single switch "/s" is passed directly as the start arguments.
             return new InstallerConfig(_driverUrl, _thirdPartyInstalledChecker.CheckIfThirdPartyInstalled, Silent,
-                postInstallationTasks);
+                preSetupActions);
         }
 
         public IInstallerBehavior GetInstallerBehavior()

@@ -38,23 +38,20 @@ namespace CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfig
         {
             var installerConfig = GenerateConfig(installerUrl);
             var installerBehavior = new SingleFileInstallerBehavior(SingleFileType.Exe);
-            var downloader = new Installer(installerConfig, installerBehavior, _fileDownloadManager, _launcher);
+            var installer = new Installer(installerConfig, installerBehavior, _fileDownloadManager, _launcher);
 
             // Progress reports are discarded and the retry of the download start is turned off.
-            var installationStatus = await downloader.DownloadAndInstallAsync(
+            var installationStatus = await installer.DownloadAndInstallAsync(
                 new Progress<InstallationProgress>(p => { }), false);
 
             return installationStatus == InstallationStatus.Succeeded;
         }
 
-        /// <summary>
-        /// The parameter name says driverUrl, but it receives the framework installer URL.
-        /// </summary>
-        private InstallerConfig GenerateConfig(string driverUrl)
+        private InstallerConfig GenerateConfig(string installerUrl)
         {
             var startArguments = string.Format("{0} {1}", Silent, NoRestart);
 
-            return new InstallerConfig(driverUrl, CheckIfInstalled, startArguments);
+            return new InstallerConfig(installerUrl, CheckIfInstalled, startArguments);
         }
 
         /// <summary>

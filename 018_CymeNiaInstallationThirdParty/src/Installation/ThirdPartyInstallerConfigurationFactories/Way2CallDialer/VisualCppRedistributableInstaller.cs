@@ -37,15 +37,14 @@ namespace CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfig
 
         public async Task<bool> InstallVisualCppRedistributableAsync(string visualCppRedistributableX86Url, string visualCppRedistributableX64Url)
         {
-            // The variable name says x64, but the config holds whichever URL fits the operating
-            // system.
-            var vcx64Config = GenerateConfig(visualCppRedistributableX86Url, visualCppRedistributableX64Url);
+            // The config holds whichever URL fits the operating system.
+            var installerConfig = GenerateConfig(visualCppRedistributableX86Url, visualCppRedistributableX64Url);
             var installerBehavior = new SingleFileInstallerBehavior(SingleFileType.Exe);
-            var vcx64Downloader = new Installer(vcx64Config, installerBehavior, _fileDownloadManager, _launcher);
+            var installer = new Installer(installerConfig, installerBehavior, _fileDownloadManager, _launcher);
 
             // The progress handler throws away every report, and false turns off the retry of the
             // download start.
-            var installationStatus = await vcx64Downloader.DownloadAndInstallAsync(
+            var installationStatus = await installer.DownloadAndInstallAsync(
                 new Progress<InstallationProgress>(p => { }), false);
 
             // Both NoInternetConnection and Failed map to false.

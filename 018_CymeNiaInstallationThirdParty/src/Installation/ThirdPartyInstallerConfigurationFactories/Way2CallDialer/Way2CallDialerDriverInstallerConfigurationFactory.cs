@@ -10,7 +10,7 @@ namespace CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfig
 {
     /// <summary>
     /// Builds the dialer driver install from a zip archive and adds the Visual C++ runtime install
-    /// as a task that runs after it.
+    /// as a pre-setup action.
     /// </summary>
     public sealed class Way2CallDialerDriverInstallerConfigurationFactory : IInstallerConfigurationFactory
     {
@@ -39,10 +39,10 @@ namespace CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfig
 
         public InstallerConfig GetInstallerConfig()
         {
-            // The lambda delays the runtime install until the installer runs its post-process
-            // tasks. It passes both URLs so that the runtime installer picks the architecture
+            // The lambda delays the runtime install until the installer runs its pre-setup
+            // actions. It passes both URLs so that the runtime installer picks the architecture
             // itself.
-            var postProcessTasks = new Func<Task<bool>>[]
+            var preSetupActions = new Func<Task<bool>>[]
             {
                 () => _visualCppRedistributableInstaller.InstallVisualCppRedistributableAsync(
                     _visualCppRedistributableX86Url,
@@ -51,7 +51,7 @@ namespace CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfig
 
             // The start arguments are null, so the driver installer gets no extra switches.
             return new InstallerConfig(_driverUrl, _thirdPartyInstalledChecker.CheckIfThirdPartyInstalled,
-                null, postProcessTasks);
+                null, preSetupActions);
         }
 
         public IInstallerBehavior GetInstallerBehavior()

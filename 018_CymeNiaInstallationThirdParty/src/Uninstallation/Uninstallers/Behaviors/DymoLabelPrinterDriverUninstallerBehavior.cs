@@ -98,19 +98,19 @@ namespace CymeNia.Installation.ThirdParty.Uninstallation.Uninstallers.Behaviors
         private string GetUninstallerFilePath()
         {
             string environmentVariableProgramW6432 = System.Environment.GetEnvironmentVariable("ProgramW6432");
-            string environmentVariableProgramFiles = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ProgramFilesX86);
+            string programFilesX86Path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ProgramFilesX86);
             string relativeFilePath = @"DYMO\DYMO Label Software\Uninstall DYMO Label.exe";
             // ProgramW6432 is unset on 32-bit Windows, so that candidate stays null there.
-            string absoluteWow64FilePath = environmentVariableProgramW6432 != null ? Path.Combine(environmentVariableProgramW6432, relativeFilePath) : null;
-            string absoluteNativeFilePath = Path.Combine(environmentVariableProgramFiles, relativeFilePath);
+            string absoluteX64FilePath = environmentVariableProgramW6432 != null ? Path.Combine(environmentVariableProgramW6432, relativeFilePath) : null;
+            string absoluteX86FilePath = Path.Combine(programFilesX86Path, relativeFilePath);
 
             // The path from GetFolderPath is tried first; the ProgramW6432 path is tried only when
             // it is missing.
-            if (_fileManager.FileExists(absoluteNativeFilePath))
+            if (_fileManager.FileExists(absoluteX86FilePath))
             {
-                return absoluteNativeFilePath;
+                return absoluteX86FilePath;
             }
-            return _fileManager.FileExists(absoluteWow64FilePath) ? absoluteWow64FilePath : null;
+            return _fileManager.FileExists(absoluteX64FilePath) ? absoluteX64FilePath : null;
         }
     }
 }
