@@ -39,7 +39,7 @@ namespace CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfig
                 ? MotorolaInstallerConfigX64FileName
                 : MotorolaInstallerConfigX86FileName;
 
-            string arguments = $"{Silent} {RedirectSetupPromptsResponsesTo}\"[ARCHIVE_EXTRACTION_FOLDER]\\{setupDataFileName}\"";
+            string arguments = $"{Silent} {RedirectSetupPromptsResponsesTo}\"{StartArgumentsPlaceholders.ArchiveExtractionFolderPlaceholder}\\{setupDataFileName}\"";
 
             return new InstallerConfig(installationFileUrl, _thirdPartyInstalledChecker.CheckIfThirdPartyInstalled, arguments);
         }

@@ -21,8 +21,7 @@ namespace CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfig
 
         public InstallerConfig GetInstallerConfig()
         {
-            string arguments = $"{Silent}";
-            return new InstallerConfig(_installerUrl, _thirdPartyInstalledChecker.CheckIfThirdPartyInstalled, arguments);
+            return new InstallerConfig(_installerUrl, _thirdPartyInstalledChecker.CheckIfThirdPartyInstalled, Silent);
         }
 
         public IInstallerBehavior GetInstallerBehavior() => new SingleFileInstallerBehavior(SingleFileType.Msi);

@@ -25,12 +25,9 @@ namespace CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfig
 
         public InstallerConfig GetInstallerConfig()
         {
-            // The format only wraps the one switch, so the result is just "/qn".
-            var startArguments = string.Format("{0}", Silent);
-
             // Passing the method group means the installed check runs when the installer asks for
             // it, not when the config is built.
-            return new InstallerConfig(_driverUrl, _thirdPartyInstalledChecker.CheckIfThirdPartyInstalled, startArguments);
+            return new InstallerConfig(_driverUrl, _thirdPartyInstalledChecker.CheckIfThirdPartyInstalled, Silent);
         }
 
         public IInstallerBehavior GetInstallerBehavior()

@@ -24,7 +24,7 @@ namespace CymeNia.Installation.ThirdParty.Installation.Installers.Behaviors
 
         string IInstallerBehavior.PrepareArguments(string startProcessArguments)
         {
-            startProcessArguments = startProcessArguments.Replace("[ARCHIVE_EXTRACTION_FOLDER]", _extractionFolder);
+            startProcessArguments = startProcessArguments.Replace(StartArgumentsPlaceholders.ArchiveExtractionFolderPlaceholder, _extractionFolder);
             return startProcessArguments;
         }
 

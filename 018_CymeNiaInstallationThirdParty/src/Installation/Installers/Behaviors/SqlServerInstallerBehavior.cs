@@ -89,11 +89,10 @@ namespace CymeNia.Installation.ThirdParty.Installation.Installers.Behaviors
 
         private string ChangeFileExtension(string filePath, string newExtension)
         {
-            string currentPath = filePath;
             string renamedPath = Path.ChangeExtension(filePath, newExtension);
 
             // Overwrites any file already at the renamed path.
-            _fileManager.MoveFile(currentPath, renamedPath, true);
+            _fileManager.MoveFile(filePath, renamedPath, true);
 
             return renamedPath;
         }
