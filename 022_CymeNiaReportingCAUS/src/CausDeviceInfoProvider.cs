@@ -57,7 +57,7 @@ namespace CymeNia.Reporting.CAUS
 
                 // Subscribes only when unregistered, so the handler fills in the values once
                 // registration happens later.
-                _deviceRegistrationService.DeviceRegistered += DeviceIdentificationServiceOnDeviceRegistered;
+                _deviceRegistrationService.DeviceRegistered += DeviceRegistrationServiceOnDeviceRegistered;
             }
         }
 
@@ -97,10 +97,10 @@ namespace CymeNia.Reporting.CAUS
             return Task.FromResult(_deviceRegistrationService.IsDeviceRegistered);
         }
 
-        private void DeviceIdentificationServiceOnDeviceRegistered(object sender, EventArgs eventArgs)
+        private void DeviceRegistrationServiceOnDeviceRegistered(object sender, EventArgs eventArgs)
         {
             // Unsubscribes first so the handler runs only once per subscription.
-            _deviceRegistrationService.DeviceRegistered -= DeviceIdentificationServiceOnDeviceRegistered;
+            _deviceRegistrationService.DeviceRegistered -= DeviceRegistrationServiceOnDeviceRegistered;
 
             _deviceId = _deviceRegistrationService.DeviceId;
             _deviceName = _deviceRegistrationService.DeviceName;

@@ -33,11 +33,11 @@ namespace CymeNia.UniversalInstaller.Foundation.DiskSpaceManagement
             // Throws ArgumentOutOfRangeException for an application value that has no configured
             // limit.
             long applicationAvailableFreeSpaceLimit = GetApplicationAvailableFreeSpaceLimit(supportedApplication);
-            var isFreeSpaceOnDriveBelowLimit = CheckIfFreeSpaceOnSystemDriveIsBelowLimit(applicationAvailableFreeSpaceLimit);
+            var availableFreeSpaceCheckResult = CheckIfFreeSpaceOnSystemDriveIsBelowLimit(applicationAvailableFreeSpaceLimit);
 
             return new AppInstallationAvailableFreeSpaceCheckResult(applicationAvailableFreeSpaceLimit,
-                                                                    isFreeSpaceOnDriveBelowLimit.IsFreeSpaceOnDriveBelowLimit,
-                                                                    isFreeSpaceOnDriveBelowLimit.DriveName);
+                                                                    availableFreeSpaceCheckResult.IsFreeSpaceOnDriveBelowLimit,
+                                                                    availableFreeSpaceCheckResult.DriveName);
         }
 
         /// <summary>

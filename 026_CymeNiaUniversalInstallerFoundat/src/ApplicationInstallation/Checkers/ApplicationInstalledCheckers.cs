@@ -83,15 +83,15 @@ namespace CymeNia.UniversalInstaller.Foundation.ApplicationInstallation.Checkers
         /// </summary>
         public override OperationResult<Version> TryGetInstalledVersion()
         {
-            var x64RegistryResult = TryGetVersionFromRegistry(RegistryHive.LocalMachine, ConciergeLinkRegistryKeyName);
-            if (x64RegistryResult.IsSuccessful)
+            var localMachineResult = TryGetVersionFromRegistry(RegistryHive.LocalMachine, ConciergeLinkRegistryKeyName);
+            if (localMachineResult.IsSuccessful)
             {
-                return x64RegistryResult;
+                return localMachineResult;
             }
 
-            var x86RegistryResult = TryGetVersionFromRegistry(RegistryHive.CurrentUser, ConciergeLinkRegistryKeyName);
+            var currentUserResult = TryGetVersionFromRegistry(RegistryHive.CurrentUser, ConciergeLinkRegistryKeyName);
 
-            return x86RegistryResult;
+            return currentUserResult;
         }
     }
 
@@ -128,15 +128,15 @@ namespace CymeNia.UniversalInstaller.Foundation.ApplicationInstallation.Checkers
 
         public override OperationResult<Version> TryGetInstalledVersion()
         {
-            var x64RegistryResult = TryGetVersionFromRegistry(RegistryHive.LocalMachine, KeyLinkRegistryKeyName);
-            if (x64RegistryResult.IsSuccessful)
+            var localMachineResult = TryGetVersionFromRegistry(RegistryHive.LocalMachine, KeyLinkRegistryKeyName);
+            if (localMachineResult.IsSuccessful)
             {
-                return x64RegistryResult;
+                return localMachineResult;
             }
 
-            var x86RegistryResult = TryGetVersionFromRegistry(RegistryHive.CurrentUser, KeyLinkRegistryKeyName);
+            var currentUserResult = TryGetVersionFromRegistry(RegistryHive.CurrentUser, KeyLinkRegistryKeyName);
 
-            return x86RegistryResult;
+            return currentUserResult;
         }
     }
 
@@ -153,15 +153,15 @@ namespace CymeNia.UniversalInstaller.Foundation.ApplicationInstallation.Checkers
 
         public override OperationResult<Version> TryGetInstalledVersion()
         {
-            var x64RegistryResult = TryGetVersionFromRegistry(RegistryHive.LocalMachine, TimeTrackerRegistryKeyName);
-            if (x64RegistryResult.IsSuccessful)
+            var localMachineResult = TryGetVersionFromRegistry(RegistryHive.LocalMachine, TimeTrackerRegistryKeyName);
+            if (localMachineResult.IsSuccessful)
             {
-                return x64RegistryResult;
+                return localMachineResult;
             }
 
-            var x86RegistryResult = TryGetVersionFromRegistry(RegistryHive.CurrentUser, TimeTrackerRegistryKeyName);
+            var currentUserResult = TryGetVersionFromRegistry(RegistryHive.CurrentUser, TimeTrackerRegistryKeyName);
 
-            return x86RegistryResult;
+            return currentUserResult;
         }
     }
 }
