@@ -165,7 +165,7 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels
 
         private void OpenSettings()
         {
-            _navigationService.Navigate("ContentRegion", UniversalInstallerViews.SettingsView);
+            _navigationService.Navigate(UniversalInstallerRegions.ContentRegion, UniversalInstallerViews.SettingsView);
         }
 
         private async Task<bool> UpdateApplicationsAsync()
@@ -228,9 +228,9 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels
         {
             // The dialog opens on the first application that allows modification. If there is
             // none, nothing opens, but the request is still cancelled.
-            var winrarViewModel = Applications.FirstOrDefault(a => a.AllowToModify);
+            var modifiableApplicationViewModel = Applications.FirstOrDefault(a => a.AllowToModify);
             var modifyParameter = new ModifyApplicationParameter(uninstallDriverPageRequested: true);
-            winrarViewModel?.ModifyCommand.Execute(modifyParameter);
+            modifiableApplicationViewModel?.ModifyCommand.Execute(modifyParameter);
 
             // The request is withdrawn after acting on it, so returning to this page does not open
             // the dialog again.
@@ -239,9 +239,9 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels
 
         private void OpenInstallDriversDialog(ThirdParties driverToInstall)
         {
-            var winrarViewModel = Applications.FirstOrDefault(a => a.AllowToModify);
+            var modifiableApplicationViewModel = Applications.FirstOrDefault(a => a.AllowToModify);
             var modifyParameter = new ModifyApplicationParameter(installDriverRequested: driverToInstall);
-            winrarViewModel?.ModifyCommand.Execute(modifyParameter);
+            modifiableApplicationViewModel?.ModifyCommand.Execute(modifyParameter);
 
             _driverInstallationRequestService.CancelInstallDriversPageRequest();
         }

@@ -36,14 +36,14 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.ApplicationModification
             // jumps straight to a driver page and the main page is never shown.
             if (parameterFromDialog.ModifyApplicationParameter == null)
             {
-                var modifyApplicationViewModel = new ModifyApplicationMainViewNavigationParameter(
+                var navigationParameter = new ModifyApplicationMainViewNavigationParameter(
                     parameterFromDialog.Application,
                     CancelModification,
                     NavigateToDriverToInstallSelection,
                     NavigateToDriverToUninstallSelection);
 
                 _navigationService.Navigate(UniversalInstallerRegions.ApplicationModificationRegion, UniversalInstallerViews.ModifyApplicationMainView,
-                    modifyApplicationViewModel);
+                    navigationParameter);
             }
             else if (parameterFromDialog.ModifyApplicationParameter.UninstallDriverPageRequested)
             {

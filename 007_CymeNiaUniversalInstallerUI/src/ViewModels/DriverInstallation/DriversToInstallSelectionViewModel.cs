@@ -129,10 +129,10 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.DriverInstallation
 
             // Scanners move into the composite entry and are removed from the flat list, so each
             // appears once. The composite is added even when no scanner is supported.
-            List<DriverViewModel> cards = entries.Where(d => IdCardScanners.Contains(d.ThirdParty)).ToList();
-            var scannersItem = new InstallCompositeDriverViewModel(UniversalInstallerResources.IdCardScanner, cards);
+            List<DriverViewModel> idCardScannerDrivers = entries.Where(d => IdCardScanners.Contains(d.ThirdParty)).ToList();
+            var scannersItem = new InstallCompositeDriverViewModel(UniversalInstallerResources.IdCardScanner, idCardScannerDrivers);
 
-            entries.RemoveAll(cards.Contains);
+            entries.RemoveAll(idCardScannerDrivers.Contains);
 
             return DriverSorting.Apply(new List<DriverViewModelBase>(entries) { scannersItem }).ToList();
         }

@@ -26,9 +26,9 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.DriverUninstallation
         /// Forwards both lists unchanged. The first argument is the removed drivers and the second
         /// is the failed ones.
         /// </summary>
-        public void OnUninstallationFinished(IReadOnlyCollection<ThirdParties> installedDrivers, IReadOnlyCollection<ThirdParties> failedToInstalledDrivers)
+        public void OnUninstallationFinished(IReadOnlyCollection<ThirdParties> uninstalledDrivers, IReadOnlyCollection<ThirdParties> failedToUninstallDrivers)
         {
-            this._onUninstallationFinishedAction.Invoke(installedDrivers, failedToInstalledDrivers);
+            this._onUninstallationFinishedAction.Invoke(uninstalledDrivers, failedToUninstallDrivers);
         }
     }
 }

@@ -45,7 +45,7 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.DriverUninstallation
             this._navigationParameter = navigationContext.GetParameter<DriversUninstallationResultNavigationParameter>();
             // Finish relies on this action, which is only assigned here during navigation.
             this._finishAction = this._navigationParameter.OnFinished;
-            this.UpdateDriverInstallationResults();
+            this.UpdateDriverUninstallationResults();
         }
 
         public bool IsNavigationTarget(NavigationContext navigationContext)
@@ -57,7 +57,7 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.DriverUninstallation
         {
         }
 
-        private void UpdateDriverInstallationResults()
+        private void UpdateDriverUninstallationResults()
         {
             // View models are built before the visible collections are touched. If the factory
             // throws, the previous lists stay as they were.

@@ -110,9 +110,9 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.DriverUninstallation
         /// </summary>
         private async void Uninstall(IReadOnlyCollection<ThirdParties> drivers)
         {
-            var progress = new Progress<DriversUninstallationProgress>(this.OnDriversInstallationProgressChanged);
-            var installationResult = await this._driverInstallationService.UninstallDriversAsync(drivers, progress, this.OnDriverUninstallationCompleted);
-            this._onUninstallationFinishedCallback.Invoke(installationResult.UninstalledDrivers, installationResult.FailedToUninstallDrivers);
+            var progress = new Progress<DriversUninstallationProgress>(this.OnDriversUninstallationProgressChanged);
+            var uninstallationResult = await this._driverInstallationService.UninstallDriversAsync(drivers, progress, this.OnDriverUninstallationCompleted);
+            this._onUninstallationFinishedCallback.Invoke(uninstallationResult.UninstalledDrivers, uninstallationResult.FailedToUninstallDrivers);
         }
 
         /// <summary>
@@ -127,7 +127,7 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.DriverUninstallation
             }
         }
 
-        private void OnDriversInstallationProgressChanged(DriversUninstallationProgress driversUninstallProgress)
+        private void OnDriversUninstallationProgressChanged(DriversUninstallationProgress driversUninstallProgress)
         {
             // The driver number is 1-based: finished plus failed plus one. For example, 2 removed
             // and 1 failed means driver 4 is in progress.

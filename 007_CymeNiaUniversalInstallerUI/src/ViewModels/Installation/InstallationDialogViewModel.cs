@@ -55,11 +55,11 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.Installation
 
         private void NavigateToDriversSelection()
         {
-            var dataNack = new DriversSelectionNavigationParameter(
+            var navigationParameter = new DriversSelectionNavigationParameter(
                 DriverSelectionOnNextPageRequested,
                 DriverSelectionOnCanceled,
                 true);
-            _navigationService.Navigate("InstallationRegion", UniversalInstallerViews.DriversToInstallSelectionView, dataNack);
+            _navigationService.Navigate(UniversalInstallerRegions.InstallationRegion, UniversalInstallerViews.DriversToInstallSelectionView, navigationParameter);
         }
 
         private void NavigateToTermsAndConditions()
@@ -68,21 +68,21 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.Installation
                 OnTermsAndConditionsAccepted,
                 TermsAndConditionsOnBackRequested,
                 TermsAndConditionOnClosed);
-            _navigationService.Navigate("InstallationRegion", UniversalInstallerViews.ConsentView, navigationParameters);
+            _navigationService.Navigate(UniversalInstallerRegions.InstallationRegion, UniversalInstallerViews.ConsentView, navigationParameters);
         }
 
         private void NavigateToDriversInstallation()
         {
-            var nackPar = new DriversInstallationNavigationParameter(
+            var navigationParameter = new DriversInstallationNavigationParameter(
                     _driversToInstall,
                     OnDriversInstallationFinished);
-            _navigationService.Navigate("InstallationRegion", UniversalInstallerViews.DriversInstallationView, nackPar);
+            _navigationService.Navigate(UniversalInstallerRegions.InstallationRegion, UniversalInstallerViews.DriversInstallationView, navigationParameter);
         }
 
         private void NavigateToAppsInstallation()
         {
-            var dataNack = new ApplicationsInstallationNavigationParameter(_appsToInstall, OnAppsInstallationFinished);
-            _navigationService.Navigate("InstallationRegion", UniversalInstallerViews.ApplicationsInstallationView, dataNack);
+            var navigationParameter = new ApplicationsInstallationNavigationParameter(_appsToInstall, OnAppsInstallationFinished);
+            _navigationService.Navigate(UniversalInstallerRegions.InstallationRegion, UniversalInstallerViews.ApplicationsInstallationView, navigationParameter);
         }
 
         private void DriverSelectionOnCanceled()
@@ -151,7 +151,7 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.Installation
                     installedDrivers, 
                     failedToInstalledDrivers,
                     Close);
-                _navigationService.Navigate("InstallationRegion", UniversalInstallerViews.InstallationResultView, navigationParameter);
+                _navigationService.Navigate(UniversalInstallerRegions.InstallationRegion, UniversalInstallerViews.InstallationResultView, navigationParameter);
             }
             else
             {
@@ -166,7 +166,7 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.Installation
             // This overload leaves the driver lists empty, so the result page shows no driver
             // outcome after app installation.
             var navigationParameter = new InstallationResultNavigationParameter(installedApps, failedToInstallApps, Close);
-            _navigationService.Navigate("InstallationRegion", UniversalInstallerViews.InstallationResultView, navigationParameter);
+            _navigationService.Navigate(UniversalInstallerRegions.InstallationRegion, UniversalInstallerViews.InstallationResultView, navigationParameter);
         }
     }
 }

@@ -19,7 +19,7 @@ namespace CymeNia.UniversalInstaller.UI.Views.Dialogs
             IRegionManager regionManager = RegionManager.GetRegionManager(Application.Current.MainWindow);
 
             // Remove region, otherwise it conflicts with the RegionAdapterMappings for the InstallationDialogView.
-            regionManager.Regions.Remove("InstallationRegion");
+            regionManager.Regions.Remove(UniversalInstallerRegions.InstallationRegion);
 
             // Set the installation dialog view's region manager (the child region manager will inherit this setting) to the main window's region manager.
             RegionManager.SetRegionManager(InstallationContentControl, regionManager);

@@ -30,10 +30,10 @@ namespace CymeNia.UniversalInstaller.UI.ViewModels.Entities.Factories
                 case ThirdParties.AmbirDs687IdCardScanner:
                     // Both scanner models get a device image shown in a tooltip; all other devices
                     // use the plain view model.
-                    return new DriverWithToolTipViewModel(thirdParty, displayName, "pack://application:,,,/CymeNia.Resources;component/Images/DS687IdCardScanner_184x96.png", isInstalled);
+                    return new DriverWithToolTipViewModel(thirdParty, displayName, DeviceImages.Ds687IdCardScannerImageUri, isInstalled);
 
                 case ThirdParties.AmbirDs687ixIdCardScanner:
-                    return new DriverWithToolTipViewModel(thirdParty, displayName, "pack://application:,,,/CymeNia.Resources;component/Images/DS687ixIdCardScanner_184x79.png", isInstalled);
+                    return new DriverWithToolTipViewModel(thirdParty, displayName, DeviceImages.Ds687IxIdCardScannerImageUri, isInstalled);
 
                 default:
                     return new DriverViewModel(thirdParty, displayName, isInstalled);
