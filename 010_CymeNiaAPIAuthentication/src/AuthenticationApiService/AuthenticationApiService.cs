@@ -265,52 +265,52 @@ namespace CymeNia.API.Authentication.AuthenticationApiService
 
             if (!string.IsNullOrEmpty(getUserInfoDataContract.Subject))
             {
-                claims.Add(new Claim("sub", getUserInfoDataContract.Subject));
+                claims.Add(new Claim(ClaimNames.Subject, getUserInfoDataContract.Subject));
             }
 
             if (!string.IsNullOrEmpty(getUserInfoDataContract.PreferredUsername))
             {
-                claims.Add(new Claim("preferred_username", getUserInfoDataContract.PreferredUsername));
+                claims.Add(new Claim(ClaimNames.PreferredUsername, getUserInfoDataContract.PreferredUsername));
             }
 
             if (!string.IsNullOrEmpty(getUserInfoDataContract.UserTypeId))
             {
-                claims.Add(new Claim("user_type_id", getUserInfoDataContract.UserTypeId));
+                claims.Add(new Claim(ClaimNames.UserTypeId, getUserInfoDataContract.UserTypeId));
 
                 var userType = getUserInfoDataContract.UserTypeName ?? string.Empty;
-                claims.Add(new Claim("user_type_name", userType));
+                claims.Add(new Claim(ClaimNames.UserTypeName, userType));
             }
 
             if (!string.IsNullOrEmpty(getUserInfoDataContract.ManagementCompanyId))
             {
-                claims.Add(new Claim("mgmt_company_id", getUserInfoDataContract.ManagementCompanyId));
+                claims.Add(new Claim(ClaimNames.ManagementCompanyId, getUserInfoDataContract.ManagementCompanyId));
 
                 var managementCompany = getUserInfoDataContract.ManagementCompanyName ?? string.Empty;
-                claims.Add(new Claim("mgmt_company_name", managementCompany));
+                claims.Add(new Claim(ClaimNames.ManagementCompanyName, managementCompany));
             }
 
             if (!string.IsNullOrEmpty(getUserInfoDataContract.UnitOccupancyId))
             {
-                claims.Add(new Claim("unit_occupancy_id", getUserInfoDataContract.UnitOccupancyId));
+                claims.Add(new Claim(ClaimNames.UnitOccupancyId, getUserInfoDataContract.UnitOccupancyId));
 
                 var unitOccupancy = getUserInfoDataContract.UnitOccupancyName ?? string.Empty;
-                claims.Add(new Claim("unit_occupancy_name", unitOccupancy));
+                claims.Add(new Claim(ClaimNames.UnitOccupancyName, unitOccupancy));
             }
 
             if (!string.IsNullOrEmpty(getUserInfoDataContract.PhysicalUnitId))
             {
-                claims.Add(new Claim("physical_unit_id", getUserInfoDataContract.PhysicalUnitId));
+                claims.Add(new Claim(ClaimNames.PhysicalUnitId, getUserInfoDataContract.PhysicalUnitId));
 
                 var physicalUnit = getUserInfoDataContract.PhysicalUnitName ?? string.Empty;
-                claims.Add(new Claim("physical_unit_name", physicalUnit));
+                claims.Add(new Claim(ClaimNames.PhysicalUnitName, physicalUnit));
             }
 
             if (!string.IsNullOrEmpty(getUserInfoDataContract.PropertyId))
             {
-                claims.Add(new Claim("property_id", getUserInfoDataContract.PropertyId));
+                claims.Add(new Claim(ClaimNames.PropertyId, getUserInfoDataContract.PropertyId));
 
                 var property = getUserInfoDataContract.PropertyName ?? string.Empty;
-                claims.Add(new Claim("property_name", property));
+                claims.Add(new Claim(ClaimNames.PropertyName, property));
             }
 
             return claims;
@@ -318,9 +318,9 @@ namespace CymeNia.API.Authentication.AuthenticationApiService
 
         [NotNull]
         [Pure]
-        private static IReadOnlyCollection<Claim> ParseClaims([NotNull] string accessToken)
+        private static IReadOnlyCollection<Claim> ParseClaims([NotNull] string idToken)
         {
-            var jwtSecurityToken = new JwtSecurityTokenHandler().ReadJwtToken(accessToken);
+            var jwtSecurityToken = new JwtSecurityTokenHandler().ReadJwtToken(idToken);
             return jwtSecurityToken.Claims.ToList();
         }
     }
