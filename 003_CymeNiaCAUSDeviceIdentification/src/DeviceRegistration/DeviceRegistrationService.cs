@@ -102,11 +102,11 @@ namespace CymeNia.CAUS.DeviceIdentification.DeviceRegistration
 
         private string GetUserAgent()
         {
-            string deviceId = _deviceIdentifier.Identify();
+            string hardwareId = _deviceIdentifier.Identify();
             string machineName = _environmentInfoService.MachineName;
 
             // Example: machine WS01 with fingerprint abc gives "MACHINE_NAME=WS01;HWID=abc".
-            return $"MACHINE_NAME={machineName};HWID={deviceId}";
+            return $"MACHINE_NAME={machineName};HWID={hardwareId}";
         }
     }
 }

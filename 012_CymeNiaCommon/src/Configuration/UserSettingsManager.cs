@@ -97,7 +97,7 @@ namespace CymeNia.Common.Configuration
             {
                 var userSettingsDirectoryPath = GetUserSettingsDirectory();
 
-                var userSettingsFilePath = _fileManager.GetDirectories(userSettingsDirectoryPath)
+                var latestVersion = _fileManager.GetDirectories(userSettingsDirectoryPath)
                     .Select(d =>
                     {
                         Version version;
@@ -110,8 +110,8 @@ namespace CymeNia.Common.Configuration
 
                 // Path of user.config inside the highest version folder. The result is
                 // unsuccessful when no version folder exists.
-                return userSettingsFilePath != null
-                    ? Path.Combine(userSettingsDirectoryPath, userSettingsFilePath.ToString(), UserConfigFileName)
+                return latestVersion != null
+                    ? Path.Combine(userSettingsDirectoryPath, latestVersion.ToString(), UserConfigFileName)
                     : OperationResult<string>.CreateUnsuccessful();
             }
             catch (Exception ex)

@@ -98,8 +98,8 @@ namespace CymeNia.Common.DownloadManagement
                 var isExist = _fileManager.FileExists(cacheFilePath);
                 if (isExist)
                 {
-                    var downloadCacheEntry = _fileManager.ReadAllText(cacheFilePath);
-                    var cachedEntry = _jsonSerializer.Deserialize<DownloadCacheEntry>(downloadCacheEntry);
+                    var serializedDownloadCacheEntry = _fileManager.ReadAllText(cacheFilePath);
+                    var cachedEntry = _jsonSerializer.Deserialize<DownloadCacheEntry>(serializedDownloadCacheEntry);
                     path = cachedEntry.Path;
                     AddOrUpdate(uri, path);
                 }
@@ -167,8 +167,8 @@ namespace CymeNia.Common.DownloadManagement
             DownloadCacheEntry cachedEntry;
             try
             {
-                var downloadCacheEntry = _fileManager.ReadAllText(cacheFilePath);
-                cachedEntry = _jsonSerializer.Deserialize<DownloadCacheEntry>(downloadCacheEntry);
+                var serializedDownloadCacheEntry = _fileManager.ReadAllText(cacheFilePath);
+                cachedEntry = _jsonSerializer.Deserialize<DownloadCacheEntry>(serializedDownloadCacheEntry);
             }
             catch (Exception ex)
             {

@@ -161,14 +161,14 @@ namespace CymeNia.Common.Extensions
             // Both differences are computed before any change. Except is set-based, so an item
             // listed twice in source is added only once.
             var removedFromDestination = destination.Except(source, comparer).ToList();
-            var removedFromSource = source.Except(destination, comparer).ToList();
+            var addedToDestination = source.Except(destination, comparer).ToList();
 
             foreach (var item in removedFromDestination)
             {
                 destination.Remove(item);
             }
 
-            foreach (var item in removedFromSource)
+            foreach (var item in addedToDestination)
             {
                 // New items are appended at the end; Merge moves them into place afterwards.
                 destination.Add(item);

@@ -96,7 +96,7 @@ namespace CymeNia.Common.SystemUtilities
 
         #pragma warning disable CA1401 // P/Invokes should not be visible
         [DllImport("advapi32.dll", EntryPoint = "DuplicateTokenEx")]
-        private static extern bool DuplicateTokenEx(IntPtr existingTokenHandle, uint dwDesiredAccess, IntPtr lpThreadAttributes, int tokenType, int impersonationLevel, ref IntPtr duplicateTokenHandle);
+        private static extern bool DuplicateTokenEx(IntPtr existingTokenHandle, uint dwDesiredAccess, IntPtr lpTokenAttributes, int impersonationLevel, int tokenType, ref IntPtr duplicateTokenHandle);
 
         [DllImport("kernel32.dll", EntryPoint = "CloseHandle", SetLastError = true)]
         private static extern bool CloseHandle(IntPtr hSnapshot);

@@ -292,7 +292,7 @@ namespace CymeNia.Common.SystemUtilities
 			TryGetTabTipRegistryValue(KeyboardLayoutPreferenceName, out _currentKeyboardLayoutValue);
 			// Both already match the preferred values: nothing is written, and nothing is restored
 			// on exit.
-			if (_currentCompatibilityKeyboardValue == 1 && _currentKeyboardLayoutValue == 2)
+			if (_currentCompatibilityKeyboardValue == PreferredEnableCompatibilityKeyboardValue && _currentKeyboardLayoutValue == PreferredKeyboardLayoutPreferenceValue)
 			{
 				_wasRegistryChanged = false;
 				return;
