@@ -345,10 +345,10 @@ namespace CymeNia.Wpf.Controls
                             // flag that write would refilter the list while it is being walked.
                             this._ignoreTextChanged = true;
                             var currIndex = this._selectorPart.SelectedIndex;
-                            var maxIndex = this._selectorPart.Items.Count;
+                            var itemCount = this._selectorPart.Items.Count;
                             // Down from the last item, or with nothing selected (index -1 goes to
                             // 0), wraps to the first item.
-                            if (currIndex < maxIndex - 1)
+                            if (currIndex < itemCount - 1)
                             {
                                 var item = this._selectorPart.Items.Cast<object>().ElementAt(currIndex + 1);
                                 MoveSelectedTo(this._selectorPart, item);
@@ -549,7 +549,7 @@ namespace CymeNia.Wpf.Controls
         {
             var self = (AutoCompleteDropDown)d;
             // A null item yields an empty string, so clearing SelectedItem also clears Text.
-            self.Text = self.GetDisplayedPropertyValueString(e.NewValue as object);
+            self.Text = self.GetDisplayedPropertyValueString(e.NewValue);
         }
 
         private static void OnTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

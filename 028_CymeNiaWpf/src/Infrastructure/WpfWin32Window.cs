@@ -36,7 +36,7 @@ namespace CymeNia.Wpf.Infrastructure
                 return;
             }
 
-            var hookCallback = new HwndSourceHook((IntPtr hwnd, int msg, IntPtr param, IntPtr lParam, ref bool handled) => hook(hwnd, msg, param, lParam, ref handled));
+            var hookCallback = new HwndSourceHook((IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled) => hook(hwnd, msg, wParam, lParam, ref handled));
             _winMessageHooks.Add(hook, hookCallback);
             _hwndSource.AddHook(hookCallback);
         }
