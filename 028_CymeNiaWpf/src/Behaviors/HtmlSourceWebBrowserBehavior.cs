@@ -42,6 +42,10 @@ namespace CymeNia.Wpf.Behaviors
         private static void OnHtmlSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var self = (HtmlSourceWebBrowserBehavior)d;
+            if (self.AssociatedObject == null)
+            {
+                return;
+            }
 
             // A null value clears the browser by loading the empty about:blank page, rather than
             // passing null to NavigateToString.
@@ -54,6 +58,15 @@ namespace CymeNia.Wpf.Behaviors
             else
             {
                 self.AssociatedObject.Navigate("about:blank");
+            }
+        }
+
+        protected override void OnAttached()
+        {
+            base.OnAttached();
+            if (HtmlSource != null)
+            {
+                AssociatedObject.NavigateToString(HtmlSource);
             }
         }
     }

@@ -38,7 +38,7 @@ namespace CymeNia.Wpf.Behaviors
 
         private void ScrollScrollViewerToTop()
         {
-            AssociatedObject.ScrollToTop();
+            AssociatedObject?.ScrollToTop();
         }
     }
 }
