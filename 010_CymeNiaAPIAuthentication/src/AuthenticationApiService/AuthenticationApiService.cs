@@ -128,11 +128,7 @@ namespace CymeNia.API.Authentication.AuthenticationApiService
                         return AuthenticationResponse.CreateUnsuccessful(isNetworkError: false, isInvalidCredentialsError: false);
                     }
                     
-                    // Reads the claims of the id token here. Without one, it asks the userinfo
-                    // endpoint using the new access token.
-                    var claims = !string.IsNullOrEmpty(tokenResponse.IdToken)
-                        ? ParseClaims(tokenResponse.IdToken)
-                        : await GetClaimsAsync(httpClient, tokenResponse.AccessToken);
+                    var claims = await ReadClaimsAsync(httpClient, tokenResponse);
 
                     if (claims == null)
                     {
@@ -183,12 +179,7 @@ namespace CymeNia.API.Authentication.AuthenticationApiService
                         return AuthenticationResponse.CreateUnsuccessful(isNetworkError: false, isInvalidCredentialsError: false);
                     }
 
-                    var idToken = getTokenResponse.IdToken;
-                    // Prefers claims from the id token. Without one, it asks the userinfo endpoint
-                    // using the new access token.
-                    var claims = !string.IsNullOrEmpty(idToken)
-                        ? ParseClaims(idToken)
-                        : await GetClaimsAsync(httpClient, getTokenResponse.AccessToken);
+                    var claims = await ReadClaimsAsync(httpClient, getTokenResponse);
 
                     // A null result means the userinfo request failed, so authentication fails
                     // with an unknown error.
@@ -231,6 +222,17 @@ namespace CymeNia.API.Authentication.AuthenticationApiService
             var accessTokenScopes = jwtSecurityToken.Claims.Where(c => c.Type == ScopeClaimType).Select(c => c.Value).ToList();
 
             return requiredScopes.All(s => accessTokenScopes.Contains(s));
+        }
+
+        /// <summary>
+        /// Prefers claims from the id token. Without one, it asks the userinfo endpoint using the
+        /// new access token.
+        /// </summary>
+        private async Task<IReadOnlyCollection<Claim>> ReadClaimsAsync(HttpClient httpClient, CreateAccessTokenResponseDataContract tokenResponse)
+        {
+            return !string.IsNullOrEmpty(tokenResponse.IdToken)
+                ? ParseClaims(tokenResponse.IdToken)
+                : await GetClaimsAsync(httpClient, tokenResponse.AccessToken);
         }
 
         [NotNull]
