@@ -160,11 +160,11 @@ namespace CymeNia.Wpf.Controls
         }
 
         /// <summary>
-        /// Gets or sets the items source.
+        /// Gets or sets the items source. A null source reads as empty.
         /// </summary>
         public IEnumerable ItemsSource
         {
-            private get => this.GetValue(ItemsSourceProperty) as IEnumerable;
+            private get => this.GetValue(ItemsSourceProperty) as IEnumerable ?? Enumerable.Empty<object>();
             set => this.SetValue(ItemsSourceProperty, value);
         }
 
@@ -520,11 +520,6 @@ namespace CymeNia.Wpf.Controls
 
         private IEnumerable FilterItemsSource(IEnumerable itemsSource, string filter)
         {
-            if (itemsSource == null)
-            {
-                return new List<object>();
-            }
-
             if (string.IsNullOrEmpty(filter))
             {
                 return itemsSource;
@@ -542,7 +537,7 @@ namespace CymeNia.Wpf.Controls
         {
             var instance = (AutoCompleteDropDown)d;
             // A null ItemsSource empties the selector items.
-            instance._selectorItems.Merge(instance.ItemsSource?.Cast<object>().ToList() ?? new List<object>());
+            instance._selectorItems.Merge(instance.ItemsSource.Cast<object>().ToList());
         }
 
         private static void OnSelectedItemPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -629,7 +624,7 @@ namespace CymeNia.Wpf.Controls
                 var text = this._textBoxPart?.Text;
                 // With ShouldUpdateTextOnLostFocus off, the first source item becomes selected,
                 // then the typed text is put back over the text that selection produced.
-                this.SelectedItem = this.ItemsSource?.Cast<object>().FirstOrDefault();
+                this.SelectedItem = this.ItemsSource.Cast<object>().FirstOrDefault();
                 this.Text = text; // source updates after selecting TextBox in View
             }
         }
