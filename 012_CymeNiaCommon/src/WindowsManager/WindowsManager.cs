@@ -16,7 +16,6 @@ namespace CymeNia.Common.WindowsManager
         private const int SwMinimize = 6;
         private const int SwRestore = 9;
         private const uint FlashWAll = 3;
-        private const uint FlashWTimer = 4;
         private const int HwndNoTopmost = -2;
         private const int HwndTopmost = -1;
         private const int SwpNoMove = 0x0002;
