@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using CymeNia.Common.RegistryManagement;
-using CymeNia.Tests.Support;
+using CymeNia.Tests.Foundation.Services;
 using CymeNia.UniversalInstaller.Foundation.Interfaces;
 using CymeNia.UniversalInstaller.Resources;
 using CymeNia.UniversalInstaller.UI;
@@ -101,15 +101,8 @@ namespace CymeNia.Tests.UI
         [Fact]
         public async Task UninstalledApplicationDisablesItsUninstallAndModifyCommands()
         {
-            // What the Connector's setup leaves: its folder with both programs and the registry key.
-            const string connectorKey = @"SOFTWARE\CymeNia\CymeNia Connector";
-            var folder = TestEnvironment.CreateTemporaryFolder();
-            Directory.CreateDirectory(Path.Combine(folder, "Manager"));
-            File.WriteAllText(Path.Combine(folder, "CymeNia.BLC.exe"), string.Empty);
-            File.WriteAllText(Path.Combine(folder, "Manager", "CymeNia.BLC.Manager.exe"), string.Empty);
             var registryEditor = _services.Resolve<IRegistryEditor>();
-            registryEditor.SetRegistryValue(connectorKey, "Path", folder);
-            registryEditor.SetRegistryValue(connectorKey, "Version", "5.1.0");
+            FoundationServices.MarkConnectorInstalled(registryEditor, "5.1.0");
             var connector = (await OpenPageAsync()).Applications.Single(a => a.Name == "Connector");
             Assert.True(connector.UninstallCommand.CanExecute(null) && connector.ModifyCommand.CanExecute(null));
             var requeried = new List<string>();
@@ -117,7 +110,7 @@ namespace CymeNia.Tests.UI
             connector.ModifyCommand.CanExecuteChanged += (sender, e) => requeried.Add("Modify");
 
             // The uninstall dialog stands in for the uninstaller, which removes the key.
-            registryEditor.DeleteRegistryKey(connectorKey);
+            registryEditor.DeleteRegistryKey(FoundationServices.ConnectorKey);
             _services.Dialogs.Answers.Enqueue(ConfirmationResult.Confirmed);
             connector.UninstallCommand.Execute(null);
             await UiServices.WaitUntil(() => requeried.Count == 2);

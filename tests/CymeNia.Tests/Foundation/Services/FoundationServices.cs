@@ -120,14 +120,16 @@ namespace CymeNia.Tests.Foundation.Services
         /// <summary>
         /// What the Connector's setup leaves: its folder with both programs and the registry key.
         /// </summary>
-        public void MarkConnectorInstalled(string version)
+        public void MarkConnectorInstalled(string version) => MarkConnectorInstalled(RegistryEditor, version);
+
+        public static void MarkConnectorInstalled(IRegistryEditor registryEditor, string version)
         {
             var folder = TestEnvironment.CreateTemporaryFolder();
             Directory.CreateDirectory(Path.Combine(folder, "Manager"));
             File.WriteAllText(Path.Combine(folder, "CymeNia.BLC.exe"), string.Empty);
             File.WriteAllText(Path.Combine(folder, "Manager", "CymeNia.BLC.Manager.exe"), string.Empty);
-            RegistryEditor.SetRegistryValue(ConnectorKey, "Path", folder);
-            RegistryEditor.SetRegistryValue(ConnectorKey, "Version", version);
+            registryEditor.SetRegistryValue(ConnectorKey, "Path", folder);
+            registryEditor.SetRegistryValue(ConnectorKey, "Version", version);
         }
 
         public void Dispose()
