@@ -8,8 +8,8 @@ using CymeNia.Installation.ThirdParty.Installation.Installers.Behaviors;
 namespace CymeNia.Installation.ThirdParty.Installation.ThirdPartyInstallerConfigurationFactories.DymoLabelPrinter
 {
     /// <summary>
-    /// Configures the label printer driver install. Before it, the pre-setup actions close programs using the
-    /// driver DLL and then install .NET Framework 3.5.
+    /// Configures the label printer driver install. Before it, the pre-setup actions close programs
+    /// using the driver DLL and then install .NET Framework 3.5.
     /// </summary>
     public sealed class DymoLabelPrinterDriverInstallerConfigurationFactory : IInstallerConfigurationFactory
     {
