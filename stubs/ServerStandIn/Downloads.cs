@@ -29,7 +29,7 @@ namespace ServerStandIn
             var rangeMatch = range == null ? Match.Empty : Regex.Match(range, @"bytes=(\d+)-");
             if (rangeMatch.Success)
             {
-                offset = Math.Min(int.Parse(rangeMatch.Groups[1].Value), content.Length);
+                offset = (int)Math.Min(long.Parse(rangeMatch.Groups[1].Value), content.Length);
                 response.StatusCode = 206;
                 response.AddHeader("Content-Range", $"bytes {offset}-{content.Length - 1}/{content.Length}");
             }

@@ -263,7 +263,7 @@ namespace CymeNia.Common.DownloadManagement
                 return;
             }
 
-            StartDownloadPartOfFile((int)currentFileSizeInBytes);
+            StartDownloadPartOfFile(currentFileSizeInBytes);
         }
 
         private void StartDownloadWholeFile()
@@ -280,7 +280,7 @@ namespace CymeNia.Common.DownloadManagement
         /// schedule a retry. Any other exception fails it. The lock serialises this method with
         /// CancelAsync and with timer-triggered retries.
         /// </summary>
-        private async void StartDownloadPartOfFile(int offset)
+        private async void StartDownloadPartOfFile(long offset)
         {
             try
             {

@@ -24,7 +24,7 @@ namespace CymeNia.Common.DownloadManagement
         /// A non-zero offset adds a Range header from that byte to the end; the caller tells from a
         /// 206 status whether the server honoured it. Offset zero sends a plain GET.
         /// </summary>
-        public async Task<HttpWebResponse> RequestDownloadAsync(Uri uri, int offset)
+        public async Task<HttpWebResponse> RequestDownloadAsync(Uri uri, long offset)
         {
             var webRequest = (HttpWebRequest)WebRequest.Create(uri);
             webRequest.Method = "GET";

@@ -6,6 +6,6 @@ namespace CymeNia.Common.DownloadManagement
 {
     public interface IHttpDownloadWebClient
     {
-        Task<HttpWebResponse> RequestDownloadAsync(Uri uri, int offset);
+        Task<HttpWebResponse> RequestDownloadAsync(Uri uri, long offset);
     }
 }

@@ -72,6 +72,22 @@ namespace CymeNia.Tests.Common
         }
 
         [Fact]
+        public async Task ResumesFromAPartialFileLargerThanTwoGibibytes()
+        {
+            var partialPath = _destinationPath + ".download";
+            using (var partialFile = File.Create(partialPath))
+            {
+                partialFile.SetLength(2684354560);
+            }
+
+            new AppDataFolderDownloadCache(new FileManager(), new Sha256HashAlgorithm(), new CommonConfigManager(), new NewtonsoftJsonSerializer()).AddOrUpdate(FileUri, partialPath);
+
+            await (await TestEnvironment.CreateFileDownloadManager(_server).CreateDownloadAsync(FileUri, _destinationPath)).Result.StartAsync();
+
+            Assert.Equal("bytes=2684354560-", _server.ReceivedOn("/files/").Last().Headers["Range"]);
+        }
+
+        [Fact]
         public async Task MissingFileFailsAndALostTransferPausesUntilCanceled()
         {
             var downloadManager = TestEnvironment.CreateFileDownloadManager(_server);
