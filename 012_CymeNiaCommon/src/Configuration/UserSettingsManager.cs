@@ -46,11 +46,11 @@ namespace CymeNia.Common.Configuration
 
         public void RemoveFutureAppVersionsSettings ()
         {
-            var userSettingsDirectoryPath = GetUserSettingsDirectory();
             var currentVersion = _environmentInfoService.ApplicationVersion;
 
             try
             {
+                var userSettingsDirectoryPath = GetUserSettingsDirectory();
                 _fileManager.GetDirectories(userSettingsDirectoryPath).ForEach(directory =>
                 {
                     var versionDirectoryName = Path.GetFileName(directory);

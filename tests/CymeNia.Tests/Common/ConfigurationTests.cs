@@ -49,6 +49,14 @@ namespace CymeNia.Tests.Common
 
             Assert.False(Directory.Exists(Path.Combine(settingsDirectory, futureVersion.ToString())));
             Assert.Equal(Path.Combine(settingsDirectory, currentVersion.ToString(), "user.config"), userSettingsManager.GetLatestConfigFilePath().Result);
+
+            // A corrupted user.config is logged, not thrown.
+            var userConfigPath = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal).FilePath.Replace("CymeNia.Tests", "CymeNia.Common");
+            Directory.CreateDirectory(Path.GetDirectoryName(userConfigPath));
+            File.WriteAllText(userConfigPath, "<configuration");
+            var exception = Record.Exception(() => userSettingsManager.RemoveFutureAppVersionsSettings());
+            File.Delete(userConfigPath);
+            Assert.Null(exception);
         }
     }
 }
