@@ -85,6 +85,11 @@ namespace CymeNia.Wpf.Controls
         private bool _isTemplateApplied;
 
         /// <summary>
+        /// The selected item when the popup was opened, restored by Escape.
+        /// </summary>
+        private object _selectedItemBeforeOpen;
+
+        /// <summary>
         /// The DependencyProperty for getting/setting chosen item.
         /// Gets or sets the item chosen in dropDown but not set to <see cref="Text"/> yet
         /// </summary>
@@ -334,6 +339,7 @@ namespace CymeNia.Wpf.Controls
                         e.Handled = true;
                         break;
                     case Key.Escape:
+                        this.SelectedItem = this._selectedItemBeforeOpen;
                         this._popupPart.IsOpen = false;
                         this.UpdateState();
                         e.Handled = true;
@@ -497,6 +503,11 @@ namespace CymeNia.Wpf.Controls
             this._selectorItems.Merge(filteredItems);
             // The popup is opened before the selection move so that item containers exist and
             // ScrollIntoView can reach the item.
+            if (!this._popupPart.IsOpen)
+            {
+                this._selectedItemBeforeOpen = this.SelectedItem;
+            }
+
             this._popupPart.IsOpen = true;
             MoveSelectedTo(this._selectorPart, this.SelectedItem ?? filteredItems.FirstOrDefault());
             this._textBoxPart.Focus();
