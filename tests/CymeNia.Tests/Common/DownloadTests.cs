@@ -69,21 +69,15 @@ namespace CymeNia.Tests.Common
             Assert.Equal(_content, File.ReadAllBytes(_destinationPath));
             Assert.Equal("bytes=100000-", _server.ReceivedOn("/files/").Last().Headers["Range"]);
             Assert.False(downloadCache.TryGetValue(FileUri, out _));
-        }
 
-        [Fact]
-        public async Task ResumesFromAPartialFileLargerThanTwoGibibytes()
-        {
-            var partialPath = _destinationPath + ".download";
+            // A partial file over 2 GiB resumes from its whole length.
             using (var partialFile = File.Create(partialPath))
             {
                 partialFile.SetLength(2684354560);
             }
 
-            new AppDataFolderDownloadCache(new FileManager(), new Sha256HashAlgorithm(), new CommonConfigManager(), new NewtonsoftJsonSerializer()).AddOrUpdate(FileUri, partialPath);
-
+            downloadCache.AddOrUpdate(FileUri, partialPath);
             await (await TestEnvironment.CreateFileDownloadManager(_server).CreateDownloadAsync(FileUri, _destinationPath)).Result.StartAsync();
-
             Assert.Equal("bytes=2684354560-", _server.ReceivedOn("/files/").Last().Headers["Range"]);
         }
 
