@@ -501,13 +501,13 @@ namespace CymeNia.Wpf.Controls
             // Merge updates the collection already bound to the selector, rather than assigning a
             // new one, so the ListBox keeps its binding.
             this._selectorItems.Merge(filteredItems);
-            // The popup is opened before the selection move so that item containers exist and
-            // ScrollIntoView can reach the item.
             if (!this._popupPart.IsOpen)
             {
                 this._selectedItemBeforeOpen = this.SelectedItem;
             }
 
+            // The popup is opened before the selection move so that item containers exist and
+            // ScrollIntoView can reach the item.
             this._popupPart.IsOpen = true;
             MoveSelectedTo(this._selectorPart, this.SelectedItem ?? filteredItems.FirstOrDefault());
             this._textBoxPart.Focus();
