@@ -29,8 +29,8 @@ namespace CymeNia.Tests.Common
         {
             var environmentInfoService = new EnvironmentInfoService(new RegistryEditor());
             // Mono names the user settings folder after the assembly that opens the configuration.
-            var settingsDirectory = Path.GetDirectoryName(Path.GetDirectoryName(
-                ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal).FilePath)).Replace("CymeNia.Tests", "CymeNia.Common");
+            var userConfigPath = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal).FilePath.Replace("CymeNia.Tests", "CymeNia.Common");
+            var settingsDirectory = Path.GetDirectoryName(Path.GetDirectoryName(userConfigPath));
             if (Directory.Exists(settingsDirectory))
             {
                 Directory.Delete(settingsDirectory, true);
@@ -51,7 +51,6 @@ namespace CymeNia.Tests.Common
             Assert.Equal(Path.Combine(settingsDirectory, currentVersion.ToString(), "user.config"), userSettingsManager.GetLatestConfigFilePath().Result);
 
             // A corrupted user.config is logged, not thrown.
-            var userConfigPath = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal).FilePath.Replace("CymeNia.Tests", "CymeNia.Common");
             Directory.CreateDirectory(Path.GetDirectoryName(userConfigPath));
             File.WriteAllText(userConfigPath, "<configuration");
             var exception = Record.Exception(() => userSettingsManager.RemoveFutureAppVersionsSettings());
